@@ -1,0 +1,7 @@
+public enum BlockSpriteRotation
+{
+    up,
+    left,
+    down,
+    right
+}

@@ -1,0 +1,10 @@
+public enum BlockSpriteType
+{
+    side,
+    corner,
+    horseshoe,
+    twoSides,
+    fourSides,
+    none,
+    inside
+}

@@ -1,0 +1,6 @@
+public enum EmojiPositioning
+{
+    start,
+    end,
+    spitRelease
+}

@@ -1,0 +1,30 @@
+public enum EmojiSoundCode
+{
+    emo_annoyed,
+    emo_dont_care,
+    emo_dont_see,
+    emo_heart,
+    emo_heart_arrow,
+    emo_heart_eyes,
+    emo_hearts,
+    emo_hug,
+    emo_kiss,
+    emo_stary_eyes,
+    emo_various_y27,
+
+    emo_angry,
+    emo_birdkilled,
+    emo_bity,
+    emo_curious,
+    emo_farty,
+    emo_hellno,
+    emo_laugh,
+    emo_nooo,
+    emo_party,
+    emo_pitchy,
+    emo_pitchy2,
+    emo_pitchy3,
+    emo_shit,
+    emo_splatangry,
+    emo_springboom
+}

@@ -1,0 +1,9 @@
+public enum ExpressionType
+{
+    happy,
+    loving,
+    sad,
+    angry,
+    shocked,
+    idle
+}

@@ -1,0 +1,6 @@
+public enum PlayType
+{
+	story,
+	replay,
+	challenge,
+}

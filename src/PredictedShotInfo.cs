@@ -1,0 +1,6 @@
+public struct PredictedShotInfo
+{
+    public ShotType shotType;
+    public bool isDangerous;
+    public RegisterTrajectory registerTrajectory;
+}

@@ -1,0 +1,5 @@
+public enum ShotType
+{
+	notLegal,
+	normal,
+}

@@ -1,0 +1,5 @@
+public enum Spitkisser
+{
+    one,
+    two
+}

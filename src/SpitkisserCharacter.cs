@@ -1,0 +1,7 @@
+public enum SpitkisserCharacter
+{
+    ymer,
+    crush,
+    sweetheart,
+    crushAndSweetheart
+}

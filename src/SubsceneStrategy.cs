@@ -1,0 +1,5 @@
+public enum SubsceneStrategy
+{
+	none,
+	hide
+}

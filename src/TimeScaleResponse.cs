@@ -1,0 +1,6 @@
+public enum TimeScaleResponse
+{
+    regular,
+    none,
+    reverse
+}

@@ -1,0 +1,6 @@
+public enum TransitionType
+{
+    none,
+    full,
+    outOnly
+}

@@ -1,0 +1,5 @@
+public enum UnloadStrategy
+{
+	unload,
+	hide
+}

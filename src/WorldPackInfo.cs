@@ -1,0 +1,5 @@
+[System.Serializable]
+public struct WorldPackInfo
+{
+    public long modified;
+}

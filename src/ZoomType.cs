@@ -1,0 +1,6 @@
+public enum ZoomType
+{
+    none,
+    zoomIn,
+    zoomOut
+}
