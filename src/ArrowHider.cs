@@ -24,7 +24,7 @@ public class ArrowHider : MonoBehaviour
     {
         switch (newState)
         {
-            case SwipeWorlds.State.normal:
+            case SwipeWorlds.State.relaxed:
                 CheckLeftRightArrow();
                 break;
             default:

@@ -80,7 +80,7 @@ public class LevelInfoDisplay : MonoBehaviour
         challengeToggle.gameObject.SetActive(levelProgress.levelStats.isCompleted || DeveloperMode.isDevMode);
         if (levelProgress.levelStats.isCompleted || DeveloperMode.isDevMode)
         {
-            CurrentLevel.playType = isChallengeMode ? PlayType.challengeMode : PlayType.repeat;
+            CurrentLevel.playType = isChallengeMode ? PlayType.challenge : PlayType.replay;
         }
         else
         {

@@ -56,12 +56,25 @@ public class StatsScroll : MonoBehaviour,
                         Mathf.Round(content.anchoredPosition.y / yIntervals + _deltay * Time.deltaTime * speedFactor),
                         currentPosition / yIntervals - 1, currentPosition / yIntervals + 1) * yIntervals;
                     newTargetPosition = Mathf.Clamp(newTargetPosition, -content.sizeDelta.y, 0);
-                    _targetPosition = new Vector2(newTargetPosition, content.anchoredPosition.y);
+                    _targetPosition = new Vector2(content.anchoredPosition.x, newTargetPosition);
                 }
                 break;
 
             default:
                 throw new ArgumentOutOfRangeException();
+        }
+        _deltay = 0;
+    }
+
+    private void Update()
+    {
+        if (_state == State.inMotion)
+        {
+            content.anchoredPosition = Vector2.Lerp(content.anchoredPosition, _targetPosition, 0.13f);
+            if (Mathf.Abs(content.anchoredPosition.y - _targetPosition.y) < 1)
+            {
+                SetState(State.relaxed);
+            }
         }
     }
 
@@ -79,8 +92,7 @@ public class StatsScroll : MonoBehaviour,
         if (_state == State.relaxed)
         {
             var deltaVector = eventData.position - _initiatePotentialDragPosition;
-            _isVerticalSwipe = VerticalScrollable.currentVerticalScrollable
-                && Mathf.Abs(deltaVector.x) < Mathf.Abs(deltaVector.y);
+            _isVerticalSwipe = Mathf.Abs(deltaVector.x) < Mathf.Abs(deltaVector.y);
             SetState(State.dragging);
         }
     }
@@ -91,7 +103,7 @@ public class StatsScroll : MonoBehaviour,
             _deltay = eventData.delta.y;
 
         if (_state == State.dragging && _isVerticalSwipe)
-            content.anchoredPosition += Vector2.right * (eventData.delta.x / transform.lossyScale.x);
+            content.anchoredPosition += Vector2.up * (eventData.delta.y / transform.lossyScale.y);
     }
 
     public void OnEndDrag(PointerEventData eventData)

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class InScene : MonoBehaviour
+{
+    public abstract Coroutine SetVisibility(bool setVisible);
+}

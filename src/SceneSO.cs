@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SceneSO : ScriptableObject
+{
+    public string buildName;
+}

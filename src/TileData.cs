@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct TileData
+{
+    public BlockType blockType;
+    public Vector2 localPosition;
+}

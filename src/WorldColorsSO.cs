@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class WorldColorsSO : ScriptableObject
+{
+    public string key;
+    public Color[] worldColors;
+}

@@ -1,0 +1,185 @@
+// Stand-in for UnityEngine.Events, UnityEngine.EventSystems and UnityEngine.UI: events with
+// listeners, the selection that pad navigation moves, and the UI components' state and callbacks.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.EventSystems;
+using Object = UnityEngine.Object;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase
+    {
+        protected readonly List<Delegate> calls = new List<Delegate>();
+
+        public void RemoveAllListeners() => calls.Clear();
+
+        // A listener on an object inside a cloned hierarchy points at the clone, as Unity's persistent calls do.
+        internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType());
+            foreach (var d in calls)
+                copy.calls.Add(d.Target is Object o && map.TryGetValue(o, out var c) ? Delegate.CreateDelegate(d.GetType(), c, d.Method) : d);
+            return copy;
+        }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => calls.Add(call);
+        public void RemoveListener(UnityAction call) => calls.Remove(call);
+        public void Invoke() { foreach (UnityAction call in calls.ToList()) call(); }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
+        public void Invoke(T0 arg) { foreach (UnityAction<T0> call in calls.ToList()) call(arg); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public int pointerId = -1;
+        public Vector2 position;
+        public Vector2 delta;
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+    }
+
+    public class EventSystem : MonoBehaviour
+    {
+        public static EventSystem current { get; set; }
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        void OnEnable() => current = this;
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            if (selected == currentSelectedGameObject) return;
+            currentSelectedGameObject = selected;
+            if (selected)
+                foreach (var handler in selected.GetComponents<ISelectHandler>()) handler.OnSelect(new BaseEventData(this));
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+
+    public class VertexHelper
+    {
+        public int currentVertCount { get; private set; }
+        public void Clear() => currentVertCount = 0;
+    }
+
+    public class Graphic : MonoBehaviour
+    {
+        [SerializeField] Color _color = Color.white;
+
+        public virtual Color color { get => _color; set { _color = value; SetVerticesDirty(); } }
+        public RectTransform rectTransform => transform as RectTransform;
+        public virtual void SetMaterialDirty() { }
+        public virtual void SetVerticesDirty() => OnPopulateMesh(new VertexHelper());
+        protected virtual void OnPopulateMesh(VertexHelper vh) { }
+    }
+
+    public class Image : Graphic
+    {
+        [SerializeField] float _fillAmount = 1;
+        public Sprite sprite;
+        public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+    }
+
+    public class CanvasScaler : Behaviour
+    {
+        public Vector2 referenceResolution = new Vector2(800, 600);
+    }
+
+    public class Selectable : MonoBehaviour, ISelectHandler
+    {
+        public bool interactable = true;
+
+        public virtual void Select()
+        {
+            if (EventSystem.current) EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+
+        public virtual void OnSelect(BaseEventData eventData) { }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (interactable && isActiveAndEnabled) onClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        [SerializeField] bool _isOn;
+
+        public bool isOn
+        {
+            get => _isOn;
+            set { if (_isOn == value) return; _isOn = value; onValueChanged.Invoke(value); }
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (interactable && isActiveAndEnabled) isOn = !isOn;
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        public class SliderEvent : UnityEvent<float> { }
+        public SliderEvent onValueChanged = new SliderEvent();
+        public float minValue = 0, maxValue = 1;
+        [SerializeField] float _value;
+
+        public float value
+        {
+            get => _value;
+            set
+            {
+                var v = Mathf.Clamp(value, minValue, maxValue);
+                if (v == _value) return;
+                _value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+}
