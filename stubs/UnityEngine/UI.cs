@@ -183,3 +183,32 @@ namespace UnityEngine.UI
         }
     }
 }
+
+namespace UnityEngine.UI
+{
+    // Lays the active children out in a row or a column, left to right or top down, and sizes
+    // itself to hold them, as Unity's layout groups with a content size fitter do each frame.
+    public abstract class LayoutGroup : MonoBehaviour
+    {
+        public float spacing;
+        protected abstract bool horizontal { get; }
+
+        void LateUpdate()
+        {
+            var rt = (RectTransform)transform;
+            var pos = 0f;
+            foreach (var child in rt._children)
+            {
+                if (!child.gameObject.activeSelf || !(child is RectTransform c)) continue;
+                c.anchorMin = c.anchorMax = c.pivot = horizontal ? new Vector2(0, 0.5f) : new Vector2(0.5f, 1);
+                c.anchoredPosition = horizontal ? new Vector2(pos, 0) : new Vector2(0, -pos);
+                pos += (horizontal ? c.rect.width : c.rect.height) + spacing;
+            }
+            pos = Mathf.Max(0, pos - spacing);
+            rt.sizeDelta = horizontal ? new Vector2(pos, rt.sizeDelta.y) : new Vector2(rt.sizeDelta.x, pos);
+        }
+    }
+
+    public class HorizontalLayoutGroup : LayoutGroup { protected override bool horizontal => true; }
+    public class VerticalLayoutGroup : LayoutGroup { protected override bool horizontal => false; }
+}
