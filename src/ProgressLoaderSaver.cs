@@ -246,6 +246,7 @@ public static class ProgressLoaderSaver
     public static void ResetProgress()
     {
         _progress = new ProgressInfo();
+        _totalProgressDirtyFlag = true;
         SaveProgress();
         PlayerPrefs.DeleteAll();
     }

@@ -45,7 +45,13 @@ namespace Rewired
         Controller _last;
         Vector3 _lastMouse;
 
-        internal ControllerHelper() { _last = _controllers[ControllerType.Mouse]; }
+        internal ControllerHelper() { Reset(); }
+
+        internal void Reset()
+        {
+            _last = _controllers[ControllerType.Mouse];
+            _delegates.Clear();
+        }
 
         public Controller GetLastActiveController() => _last;
         public ControllerType GetLastActiveControllerType() => _last.type;
