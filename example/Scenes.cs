@@ -312,6 +312,7 @@ public static class Scenes
         Add<SceneButton>(pause, s => { s.gotoScene = settings; s.triggerOnEscape = true; s.triggerOnButton = "Start"; s.onlyClickableInThisScene = level; });
         Add<HideOnZoom>(hud, h => { hud.AddComponent<CanvasGroup>(); h.button = Btn(pause, pause.GetComponent<SceneButton>().Click); });
         Add<HideInControllerMode>(Ui("TouchControls", canvas), h => h.canvas = h.gameObject.AddComponent<Canvas>());
+        Add<SceneTreeDependent>(canvas.gameObject, d => { d.sceneDependentGameObject = hud; d.dependOnSceneSO = settings; d.inverselyDependent = true; });
         Add<ControllerDependentSprite>(Ui("Hint", hud.transform), c => { c.gameObject.AddComponent<Image>(); c.mouseSprite = blank; c.controllerSprite = blank; });
         var area = Ui("GameArea", canvas);
         Add<WidescreenGameArea>(area, w => { w.borderLeft = Img("Left", area.transform); w.borderRight = Img("Right", area.transform); });

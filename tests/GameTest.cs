@@ -29,6 +29,7 @@ public abstract class GameTest
                 if (typeof(Delegate).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
         ProgressLoaderSaver.ResetProgress();
         CurrentLevel.playType = PlayType.story;
+        CurrentLevel.SetLevel(new LevelInfo(1, 0));
     }
 
     protected static string NewDataPath() => Directory.CreateTempSubdirectory("spitkiss-").FullName;
