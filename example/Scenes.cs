@@ -216,9 +216,9 @@ public static class Scenes
 
         foreach (var direction in new[] { -1, 1 })
         {
-            var arrow = Ui(direction < 0 ? "Left" : "Right", canvas);
+            var arrow = Ui(direction > 0 ? "Left" : "Right", canvas);
             Add<ArrowClicker>(arrow, a => { a.direction = direction; a.swipeWorlds = swipe; });
-            Add<ArrowHider>(arrow, a => { a.isRightArrow = direction > 0; a.image = arrow.AddComponent<Image>(); a.swipeWorlds = swipe; });
+            Add<ArrowHider>(arrow, a => { a.isRightArrow = direction < 0; a.image = arrow.AddComponent<Image>(); a.swipeWorlds = swipe; });
             arrow.AddComponent<ArrowBouncer>();
             Btn(arrow, arrow.GetComponent<ArrowClicker>().Click);
         }
