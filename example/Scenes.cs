@@ -268,13 +268,13 @@ public static class Scenes
         bubble.layer = Player;
         Add<Bubble>(bubble, b => { b.rb = bubble.AddComponent<Rigidbody2D>(); b.circleCollider = bubble.AddComponent<CircleCollider2D>(); b.spriteRenderer = bubble.AddComponent<SpriteRenderer>(); });
         var spawn = Go("Spawn", root.transform, false);
-        spawn.transform.position = new Vector3(0, 1);
+        spawn.transform.position = new Vector3(0, 2);
         Add<BubbleSpawnController>(root, s => { s.spawnPoint = spawn.transform; s.respawnTime = 0.5f; });
         Block("Floor", root, Ground, new Vector2(0, 0), new Vector2(20, 1));
         Block("Spikes", root, Deadly, new Vector2(8, 5), new Vector2(1, 10));
         var spring = Block("Spring", root, Register, new Vector2(-8, 5), new Vector2(1, 10));
-        spring.AddComponent<RegisterTrajectory>().spriteRenderer = spring.GetComponent<SpriteRenderer>();
-        Add<WinZone>(Block("Goal", root, Ground, new Vector2(0, 12), new Vector2(2, 2)), w => { w.completeScene = complete; w.GetComponent<BoxCollider2D>().isTrigger = true; });
+        Add<RegisterTrajectory>(spring, r => { r.spriteRenderer = spring.GetComponent<SpriteRenderer>(); r.highlightColor = Color.red; });
+        Add<WinZone>(Block("Goal", root, 0, new Vector2(-4, 5), new Vector2(2, 2)), w => { w.completeScene = complete; w.GetComponent<BoxCollider2D>().isTrigger = true; });
         var trajectory = Go("Trajectory", root.transform, false);
         trajectory.AddComponent<LineRenderer>();
         Add<Trajectory>(trajectory, t =>

@@ -80,6 +80,10 @@ public class LevelDataTests : GameTest
         Wait(1);
         Assert.Equal((4, 3), (BlueprintHolder.levelCount[1], BlueprintHolder.levelCount[2]));
         Assert.Equal("Last jump", Title(2, 2));
+        Button(1, 0).Click();
+        Button(1, 0).Click();
+        Wait(2);
+        Assert.Equal("Builder", Top);
     }
 
     [Fact]

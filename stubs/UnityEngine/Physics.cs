@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine's 2D physics: boxes and circles, a circle cast against them by layer
-// mask, and bodies that fall and fly. Contacts are not solved: the host sends the collision and
-// trigger messages (UnityHost.Collide, UnityHost.Trigger) as the physics engine would.
+// mask, and bodies that fall and fly. A body with a circle stops where it meets a solid collider,
+// loses its speed into it and both get OnCollisionEnter2D; entering and leaving a trigger sends
+// OnTriggerEnter2D and OnTriggerExit2D. The host may send these messages itself (UnityHost.Collide).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -27,11 +29,34 @@ namespace UnityEngine
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
             velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : Time.fixedDeltaTime);
 
+        readonly HashSet<Collider2D> _triggers = new HashSet<Collider2D>();
+
         internal void Simulate(float dt)
         {
             if (isKinematic || !gameObject.activeInHierarchy) return;
             velocity += Physics2D.gravity * gravityScale * dt;
-            transform.position += (Vector3)(velocity * dt);
+            var move = velocity * dt;
+            var circle = GetComponent<CircleCollider2D>();
+            if (!circle)
+            {
+                transform.position += (Vector3)move;
+                return;
+            }
+            var radius = circle.radius * Math.Abs(transform.lossyScale.x);
+            var hit = Physics2D.Cast(transform.position, radius, move, move.magnitude, c => !c.isTrigger && c.gameObject != gameObject);
+            transform.position += (Vector3)(hit ? move.normalized * hit.distance : move);
+            foreach (var trigger in UnityHost.colliders.Where(c => c.isTrigger && c.isActiveAndEnabled).ToList())
+            {
+                var inside = trigger.Overlaps(transform.position, radius);
+                if (inside != _triggers.Contains(trigger))
+                {
+                    if (inside) _triggers.Add(trigger); else _triggers.Remove(trigger);
+                    UnityHost.Trigger(circle, trigger, inside);
+                }
+            }
+            if (!hit) return;
+            velocity -= hit.normal * Vector2.Dot(velocity, hit.normal);
+            UnityHost.Collide(circle, hit.collider, hit.normal);
         }
     }
 
@@ -44,6 +69,8 @@ namespace UnityEngine
 
         // Where a circle of this radius, moving from origin along dir (normalized), first touches this collider.
         internal abstract bool Cast(Vector2 origin, float radius, Vector2 dir, out float distance, out Vector2 normal);
+
+        internal bool Overlaps(Vector2 point, float radius) => Cast(point, radius, Vector2.right, out var d, out _) && d == 0;
     }
 
     public class BoxCollider2D : Collider2D
@@ -78,7 +105,7 @@ namespace UnityEngine
             }
             distance = Math.Max(tMin, 0);
             if (tMin < 0) normal = -dir;
-            return tMax >= 0;
+            return tMax > 0;
         }
     }
 
@@ -93,7 +120,7 @@ namespace UnityEngine
             float b = Vector2.Dot(m, dir), c = m.sqrMagnitude - r * r, disc = b * b - c;
             distance = Math.Max(0, -b - Mathf.Sqrt(Math.Max(disc, 0)));
             normal = (origin + dir * distance - center).normalized;
-            return disc >= 0 && (c <= 0 || b < 0);
+            return disc >= 0 && (c < 0 || b < 0);
         }
     }
 
@@ -130,11 +157,14 @@ namespace UnityEngine
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
 
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask)
+        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask) =>
+            Cast(origin, radius, direction, distance, c => (layerMask & (1 << c.gameObject.layer)) != 0);
+
+        internal static RaycastHit2D Cast(Vector2 origin, float radius, Vector2 direction, float distance, Func<Collider2D, bool> filter)
         {
             var dir = direction.normalized;
             var best = new RaycastHit2D();
-            foreach (var col in UnityHost.colliders.Where(c => c.isActiveAndEnabled && (layerMask & (1 << c.gameObject.layer)) != 0))
+            foreach (var col in UnityHost.colliders.Where(c => c.isActiveAndEnabled && filter(c)).ToList())
                 if (col.Cast(origin, radius, dir, out var d, out var n) && d <= distance && (!best || d < best.distance))
                     best = new RaycastHit2D { collider = col, distance = d, normal = n, point = origin + dir * d - n * radius };
             return best;
