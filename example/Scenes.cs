@@ -72,7 +72,7 @@ public static class Scenes
         Add<Progress>(progress, p => { p.progressDotPrefab = dot; p.progressDotParent = progress.transform; });
         Ui("Selector", canvas).AddComponent<Selector>();
         var pointer = Ui("Pointer", canvas);
-        Add<Pointer>(pointer, p => { p.pointerImage = pointer.AddComponent<Image>(); p.pointerRectTransform = (RectTransform)pointer.transform; p.pointerNeutral = blank; p.pointerPress = blank; });
+        Add<Pointer>(pointer, p => { p.pointerImage = pointer.AddComponent<Image>(); p.pointerRectTransform = (RectTransform)pointer.transform; p.pointerNeutral = Blank(); p.pointerPress = Blank(); });
         Add<SceneLoader>(boot, s => { s.scenes = new[] { splash, menu, levelSelect, level, settings, complete, comic, end, builder }; s.startScene = splash; });
         boot.SetActive(true);
     }
@@ -313,7 +313,7 @@ public static class Scenes
         Add<HideOnZoom>(hud, h => { hud.AddComponent<CanvasGroup>(); h.button = Btn(pause, pause.GetComponent<SceneButton>().Click); });
         Add<HideInControllerMode>(Ui("TouchControls", canvas), h => h.canvas = h.gameObject.AddComponent<Canvas>());
         Add<SceneTreeDependent>(canvas.gameObject, d => { d.sceneDependentGameObject = hud; d.dependOnSceneSO = settings; d.inverselyDependent = true; });
-        Add<ControllerDependentSprite>(Ui("Hint", hud.transform), c => { c.gameObject.AddComponent<Image>(); c.mouseSprite = blank; c.controllerSprite = blank; });
+        Add<ControllerDependentSprite>(Ui("Hint", hud.transform), c => { c.gameObject.AddComponent<Image>(); c.mouseSprite = Blank(); c.controllerSprite = Blank(); });
         var area = Ui("GameArea", canvas);
         Add<WidescreenGameArea>(area, w => { w.borderLeft = Img("Left", area.transform); w.borderRight = Img("Right", area.transform); });
         var target = Go("BubbleTarget", bubble.transform, false);

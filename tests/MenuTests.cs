@@ -1,0 +1,104 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuTests : GameTest
+{
+    static ScrollWheelTile Tile(string title) => FindAll<ScrollWheelTile>().Single(t => t.titleText.text == title);
+
+    [Fact]
+    public void TheWheelHasATilePerEntryAndTheCentredPageIsActive()
+    {
+        Boot();
+        Assert.Equal(3, FindAll<ScrollWheelTile>().Length);
+        Assert.Same(Tile("Play"), ScrollWheelTile.current);
+        var settingsPage = Find<SettingsEchelon>();
+        var statsPage = Find<StatsEchelon>();
+        Assert.False(settingsPage.isActive || statsPage.isActive);
+        Assert.Equal(-1500, settingsPage.panelTransform.anchoredPosition.y, 0);
+
+        Tile("Settings").Click();
+        Wait(1);
+        Assert.True(settingsPage.isActive);
+        Assert.Same(Tile("Settings"), ScrollWheelTile.current);
+        Assert.InRange(settingsPage.panelTransform.anchoredPosition.y, -2, 0);
+        Assert.True(Logged("Audio.Event ui_select_options") && Logged("Analytics.ScreenEvent settings"));
+
+        Drag(Find<SwipeMenus>(), new Vector2(800, 900), new Vector2(-100, 0));
+        Wait(1);
+        Assert.Same(Tile("Play"), ScrollWheelTile.current);
+        var next = FindAll<SelectableSwiper>().Single(s => s.direction == -1);
+        next.Select();
+        Wait(1);
+        Assert.True(statsPage.isActive);
+        Assert.False(settingsPage.isActive);
+        Assert.Equal(Vector2.zero, statsPage.individualArea.anchorMin);
+        Assert.True(Logged("Audio.Event ui_select_progress") && Logged("Analytics.ScreenEvent stats"));
+        EventSystemSelect(null);
+        next.Select();
+        Wait(1);
+        Assert.Same(Tile("Stats"), ScrollWheelTile.current);
+    }
+
+    static void EventSystemSelect(GameObject go) => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(go);
+
+    [Fact]
+    public void SlidersAndMuteButtonsAreSavedAndSentToAudioAndInvertReachesPlay()
+    {
+        Boot();
+        var panel = Find<SettingsPanel>();
+        Assert.Equal(100, panel.musicSlider.value);
+        panel.musicSlider.value = 60;
+        Assert.Equal(60, PlayerPrefs.GetFloat("music"));
+        Assert.True(Logged("Audio.Rtpc rtpc_options_vol_music 60"));
+        panel.musicButton.OnPointerClick(Pointer(Vector2.zero));
+        Assert.Equal((0f, 0f), (panel.musicSlider.value, PlayerPrefs.GetFloat("music")));
+        panel.musicButton.OnPointerClick(Pointer(Vector2.zero));
+        Assert.Equal(60, panel.musicSlider.value);
+        panel.effectsButton.OnPointerClick(Pointer(Vector2.zero));
+        Assert.Equal(0, PlayerPrefs.GetFloat("effects", 100));
+        Assert.True(Logged("Audio.Rtpc rtpc_options_vol_sfx 0"));
+
+        panel.invertToggle.OnPointerClick(Pointer(Vector2.zero));
+        Assert.Equal(1, PlayerPrefs.GetInt("invert"));
+        Open(Scenes.level);
+        Assert.Equal(1, ShotManager.instance.invert);
+    }
+
+    [Fact]
+    public void StatsShowTheLockUntilAWorldIsCompletedThenACardPerWorld()
+    {
+        Boot();
+        Assert.Empty(FindAll<StatsCard>());
+        var lockCard = Find<StatsLock>();
+        Assert.True(lockCard.gameObject.activeSelf);
+        lockCard.Click();
+        UnityHost.Frames(5);
+        Assert.NotEqual(1f, lockCard.lockImageTransform.localRotation.w);
+        Assert.Equal(0, Find<StatsProgress>().statsImage.fillAmount);
+
+        for (var i = 0; i < 4; i++) ProgressLoaderSaver.CompleteLevel(new LevelInfo(1, i), Stats(2, 3, true, true, false), false);
+        Open(Scenes.levelSelect);
+        SceneLoader.instance.Back(false);
+        Wait(1);
+        var card = Find<StatsCard>();
+        Assert.Equal(("8/96", "0/16", "8.00", "12"), (card.gemsText.text, card.challengeText.text, card.timeText.text, card.jumpText.text));
+        Assert.False(lockCard.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void StatsScrollMovesTheCardsVerticallyAndSettlesOnACard()
+    {
+        for (var w = 1; w <= 2; w++)
+            for (var i = 0; i < BlueprintHolder.levelCount[w]; i++) ProgressLoaderSaver.CompleteLevel(new LevelInfo(w, i), Stats(2, 3), false);
+        Boot();
+        Assert.Equal(2, FindAll<StatsCard>().Length);
+        Assert.True(Find<StatsProgress>().statsImage.fillAmount > 0);
+        var scroll = Find<StatsScroll>();
+        Drag(scroll, new Vector2(540, 900), new Vector2(0, -50));
+        Assert.Equal(-250, scroll.content.anchoredPosition.y, 0);
+        Wait(1);
+        Assert.InRange(scroll.content.anchoredPosition.y, -601, -599);
+    }
+}
