@@ -1,0 +1,61 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ComicTests : GameTest
+{
+    [Fact]
+    public void TheComicBeforeALevelTurnsItsPagesWithTheDotsAndLeadsIntoTheLevel()
+    {
+        ProgressLoaderSaver.CompleteLevel(new LevelInfo(1, 0), Stats(5, 2), false);
+        CurrentLevel.SetLevel(new LevelInfo(1, 1));
+        Boot();
+        SceneLoader.instance.LoadScene(Scenes.level, false);
+        Wait(3);
+        Assert.Equal("Comic", Top);
+        Assert.False(CameraManager.instance.cam.enabled);
+        var book = Find<Book>();
+        Assert.Equal(3, book.transform.childCount);
+        var dots = FindAll<ProgressionDot>().OrderBy(d => d.transform.GetSiblingIndex()).ToArray();
+        Assert.Equal(new[] { Color.white, Color.clear }, new[] { dots[0], dots[2] }.Select(d => d.innerDot.color));
+
+        book.Click();
+        book.Click();
+        Wait(2);
+        Assert.Equal(2, book.transition);
+        Assert.Equal(new[] { Color.clear, Color.white }, new[] { dots[0], dots[2] }.Select(d => d.innerDot.color));
+
+        book.Click();
+        Wait(0.8f);
+        Assert.Equal(new Vector3(0, -3), Find<ArmTarget>().transform.position);
+        Assert.True(Find<ComicCam>().cam.orthographicSize < 5);
+        Wait(3);
+        Assert.Equal("Level", Top);
+        Assert.True(CameraManager.instance.cam.enabled);
+        Assert.Equal((1, 3), (ComicLoader.instance.previousComicLevel, ComicLoader.instance.numberOfLevelsInSequence));
+        Assert.Empty(FindAll<ProgressionDot>());
+        Assert.Equal(0, TransitionCanvas.instance.canvasGroup.alpha);
+    }
+
+    [Fact]
+    public void TheCreditsScrollFasterWhileTouchedShowTheGhostAndReturnToTheMenu()
+    {
+        Boot();
+        Open(Scenes.end);
+        var scroller = Find<EndCreditsScroller>();
+        var credits = scroller.endCreditsTransform;
+        var start = credits.anchoredPosition.y;
+        Wait(0.5f);
+        var slow = credits.anchoredPosition.y - start;
+        UnityHost.keys.Add(KeyCode.Mouse0);
+        Wait(0.5f);
+        Assert.True(credits.anchoredPosition.y - start - slow > 4 * slow);
+        Wait(1);
+        Assert.InRange(scroller.thanksForPlayingImage.transform.position.y, 960, 961 + 2000 / 60f);
+        Wait(1.5f);
+        Assert.Same(scroller.thanksSpriteGhost, scroller.thanksForPlayingImage.sprite);
+        UnityHost.keys.Clear();
+        Wait(3);
+        Assert.Equal("Menu", Top);
+    }
+}
