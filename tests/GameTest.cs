@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
     protected static readonly string DataPath = NewDataPath();
 
@@ -31,6 +31,9 @@ public abstract class GameTest
         CurrentLevel.playType = PlayType.story;
         CurrentLevel.SetLevel(new LevelInfo(1, 0));
     }
+
+    // Unity logs what a script throws and goes on; here it fails the test.
+    public void Dispose() => Assert.DoesNotContain(UnityHost.log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
 
     protected static string NewDataPath() => Directory.CreateTempSubdirectory("spitkiss-").FullName;
 
