@@ -197,8 +197,11 @@ namespace DG.Tweening
         public static Tweener DOPunchRotation(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
         {
             var start = Quaternion.identity;
-            return DOTween.To(t, duration, () => start = t.localRotation,
-                p => t.localRotation = start * Quaternion.Euler(Punch(Vector3.zero, punch, vibrato, p))).SetEase(Ease.Linear);
+            return DOTween.To(t, duration, () => start = t.localRotation, p =>
+            {
+                var angles = Punch(Vector3.zero, punch, vibrato, p);
+                t.localRotation = start * Quaternion.Euler(angles.x, angles.y, angles.z);
+            }).SetEase(Ease.Linear);
         }
 
         public static Tweener DOShakePosition(this Transform t, float duration, float strength = 1, int vibrato = 10)

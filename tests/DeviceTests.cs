@@ -39,7 +39,7 @@ public class DeviceTests : GameTest
 
         var pause = Find<SceneButton>().gameObject;
         var area = pause.AddComponent<SelectedArea>();
-        area.area = (RectTransform)Find<Thumb>().transform;
+        area.area = (RectTransform)Find<HideInControllerMode>().transform;
         EventSystem.current.SetSelectedGameObject(pause);
         UnityHost.Frames(120);
         Assert.True((Find<Selector>().transform.position - area.area.position).magnitude < 1);

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
         public static string LayerToName(int layer) => UnityHost.layerNames[layer] ?? "";
-        public static int NameToLayer(string name) => Array.IndexOf(UnityHost.layerNames, name);
     }
 
     public enum ForceMode2D { Force, Impulse }
@@ -149,7 +148,6 @@ namespace UnityEngine
         public Collider2D collider;
         public float distance;
         public Vector2 normal;
-        public Vector2 point;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
@@ -166,7 +164,7 @@ namespace UnityEngine
             var best = new RaycastHit2D();
             foreach (var col in UnityHost.colliders.Where(c => c.isActiveAndEnabled && filter(c)).ToList())
                 if (col.Cast(origin, radius, dir, out var d, out var n) && d <= distance && (!best || d < best.distance))
-                    best = new RaycastHit2D { collider = col, distance = d, normal = n, point = origin + dir * d - n * radius };
+                    best = new RaycastHit2D { collider = col, distance = d, normal = n };
             return best;
         }
     }

@@ -53,7 +53,7 @@ namespace UnityEngine
     {
         Vector3[] _positions = new Vector3[0];
         public int sortingOrder;
-        public float startWidth = 1, endWidth = 1;
+        public float endWidth = 1;
         public Material sharedMaterial = new Material();
 
         public int positionCount

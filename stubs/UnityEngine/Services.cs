@@ -46,7 +46,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Escape, Space, Return, LeftShift, LeftControl,
+        None, Escape, LeftShift, LeftControl,
         Mouse0, Mouse1, Mouse2,
         JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3,
         JoystickButton4, JoystickButton5, JoystickButton6, JoystickButton7

@@ -90,8 +90,7 @@ namespace UnityEngine.UI
 
     public class VertexHelper
     {
-        public int currentVertCount { get; private set; }
-        public void Clear() => currentVertCount = 0;
+        public void Clear() { }
     }
 
     public class Graphic : MonoBehaviour
