@@ -49,8 +49,8 @@ public static class Scenes
         Add<ColorManager>(boot, c => { c.backupWorldColorsSO = Colors("backup"); c.worldColorSOs = new[] { Colors("level") }; });
         var canvas = Canvas("Overlay", boot.transform);
 
-        var cover = Stretch(Ui("Transition", canvas));
-        var emojis = Ui("LoadingEmojis", cover.transform);
+        var cover = Stretch(Go("Transition", canvas));
+        var emojis = Go("LoadingEmojis", cover.transform);
         var sequences = new[] { true, false }.Select(isStart => Add<EmojiSequenceSO>(ScriptableObject.CreateInstance<EmojiSequenceSO>(), s =>
             { s.levelInfo = new LevelInfo(1, 0); s.positioning = isStart ? EmojiPositioning.start : EmojiPositioning.end; s.emoji = blank; })).ToArray();
         Add<LoadingEmojisController>(emojis, l =>
@@ -63,15 +63,15 @@ public static class Scenes
             l.inEase = Ease.OutBack; l.outEase = Ease.InBack;
         });
         var transition = Add<TransitionCanvas>(cover.gameObject, t => { t.canvasGroup = cover.gameObject.AddComponent<CanvasGroup>(); t.loadingEmojisController = emojis.GetComponent<LoadingEmojisController>(); });
-        var indicator = Ui("LoadingIndicator", cover.transform);
-        Add<LoadingIndicator>(indicator, l => { l.transitionCanvas = transition; l.gameObjectToControl = Ui("Spinner", indicator.transform); l.filledImage = Img("Fill", l.gameObjectToControl.transform); l.frameImage = Img("Frame", l.gameObjectToControl.transform); });
+        var indicator = Go("LoadingIndicator", cover.transform);
+        Add<LoadingIndicator>(indicator, l => { l.transitionCanvas = transition; l.gameObjectToControl = Go("Spinner", indicator.transform); l.filledImage = Img("Fill", l.gameObjectToControl.transform); l.frameImage = Img("Frame", l.gameObjectToControl.transform); });
 
-        var dot = Ui("ProgressDot", _prefabs.transform);
+        var dot = Go("ProgressDot", _prefabs.transform);
         Add<ProgressionDot>(dot, d => { d.innerDot = Img("Inner", dot.transform); d.activeColor = Color.white; d.hideColor = Color.clear; });
-        var progress = Ui("Progress", canvas);
+        var progress = Go("Progress", canvas);
         Add<Progress>(progress, p => { p.progressDotPrefab = dot; p.progressDotParent = progress.transform; });
-        Ui("Selector", canvas).AddComponent<Selector>();
-        var pointer = Ui("Pointer", canvas);
+        Go("Selector", canvas).AddComponent<Selector>();
+        var pointer = Go("Pointer", canvas);
         Add<Pointer>(pointer, p => { p.pointerImage = pointer.AddComponent<Image>(); p.pointerRectTransform = (RectTransform)pointer.transform; p.pointerNeutral = Blank(); p.pointerPress = Blank(); });
         Add<SceneLoader>(boot, s => { s.scenes = new[] { splash, menu, levelSelect, level, settings, complete, comic, end, builder }; s.startScene = splash; });
         boot.SetActive(true);
@@ -85,40 +85,40 @@ public static class Scenes
         Scene(menu, root =>
     {
         var canvas = Canvas("Canvas", root.transform);
-        var toggle = Stretch(Ui("WideScreen", canvas)).gameObject.AddComponent<WideScreenToggle>();
-        var content = Ui("Pages", toggle.transform);
+        var toggle = Stretch(Go("WideScreen", canvas)).gameObject.AddComponent<WideScreenToggle>();
+        var content = Go("Pages", toggle.transform);
         var pages = (RectTransform)content.transform;
         pages.anchorMin = new Vector2(0, 0); pages.anchorMax = new Vector2(0, 1); pages.pivot = new Vector2(0, 0.5f);
         pages.sizeDelta = new Vector2(2 * 1080, 0);
         var swipe = Add<SwipeMenus>(content, s => { s.wideScreenToggle = toggle; s.rootCanvasRectTransform = (RectTransform)canvas; });
-        var tile = Ui("Tile", _prefabs.transform);
+        var tile = Go("Tile", _prefabs.transform);
         Add<ScrollWheelTile>(tile, t => { t.titleText = Txt("Title", tile.transform); t.iconImage = Img("Icon", tile.transform); });
         Btn(tile, tile.GetComponent<ScrollWheelTile>().Click);
-        swipe.scrollWheelTilePlacer = Add<ScrollWheelTilePlacer>(Ui("Wheel", canvas), p =>
+        swipe.scrollWheelTilePlacer = Add<ScrollWheelTilePlacer>(Go("Wheel", canvas), p =>
         {
             p.angleBetween = 30; p.wrapAngle = 60; p.echelonParent = content.transform; p.wideScreenToggle = toggle; p.tilePrefab = tile;
             p.rootCanvasRectTransform = (RectTransform)canvas;
             p.menuItemSOs = new[] { Item("Settings", SettingsPage()), Item("Play", PlayPage()), Item("Stats", StatsPage()) };
         });
-        foreach (var direction in new[] { -1, 1 }) Ui("Swiper" + direction, canvas).AddComponent<SelectableSwiper>().direction = direction;
+        foreach (var direction in new[] { -1, 1 }) Go("Swiper" + direction, canvas).AddComponent<SelectableSwiper>().direction = direction;
         foreach (var language in new[] { "English", "Svenska" })
         {
-            var button = Ui(language, canvas);
+            var button = Go(language, canvas);
             languages.Add(Add<ChooseLanguageButton>(button, b => b.text = Txt("Text", button.transform)));
             Btn(button, button.GetComponent<ChooseLanguageButton>().Click);
         }
-        var privacy = Ui("Privacy", canvas);
+        var privacy = Go("Privacy", canvas);
         privacy.AddComponent<Image>();
         privacy.AddComponent<PrivacyPolicyButton>();
         Btn(privacy, privacy.GetComponent<PrivacyPolicyButton>().Click);
         Txt("Version", canvas).gameObject.AddComponent<AutoVersionNumber>();
-        var dev = Ui("DevButton", canvas);
-        var devPanel = Ui("DevPanel", canvas);
-        Ui("HideUI", devPanel.transform).AddComponent<DevUIToggle>();
-        Ui("Zoom", devPanel.transform).AddComponent<DevZoomSlider>();
-        Ui("Follow", devPanel.transform).AddComponent<CamFollowSpitButton>();
+        var dev = Go("DevButton", canvas);
+        var devPanel = Go("DevPanel", canvas);
+        Go("HideUI", devPanel.transform).AddComponent<DevUIToggle>();
+        Go("Zoom", devPanel.transform).AddComponent<DevZoomSlider>();
+        Go("Follow", devPanel.transform).AddComponent<CamFollowSpitButton>();
         Add<DevButton>(dev, d => { d.devPanel = devPanel; d.buttonText = Txt("Text", dev.transform); });
-        Add<InSceneMenu>(root, m => { m.canvas = canvas.gameObject; m.ymerStuff = Go("Ymer", root.transform, false); m.pcReminder = Ui("PcReminder", canvas).AddComponent<PcReminder>(); });
+        Add<InSceneMenu>(root, m => { m.canvas = canvas.gameObject; m.ymerStuff = Go("Ymer", root.transform, false); m.pcReminder = Go("PcReminder", canvas).AddComponent<PcReminder>(); });
     }, root => languages.ForEach(b => b.Init(b.name)));
     }
 
@@ -126,7 +126,7 @@ public static class Scenes
 
     static GameObject Page(string name)
     {
-        var page = Ui(name, _prefabs.transform);
+        var page = Go(name, _prefabs.transform);
         var rt = (RectTransform)page.transform;
         rt.anchorMin = new Vector2(0, 0); rt.anchorMax = new Vector2(0, 1); rt.pivot = new Vector2(0, 0.5f);
         return page;
@@ -135,16 +135,16 @@ public static class Scenes
     static GameObject SettingsPage()
     {
         var page = Page("SettingsPage");
-        var panel = Ui("Panel", page.transform);
+        var panel = Go("Panel", page.transform);
         Add<SettingsEchelon>(page, e => { e.panelTransform = (RectTransform)panel.transform; e.disappearY = -1500; });
         Add<SettingsPanel>(panel, p =>
         {
-            p.musicSlider = Ui("Music", panel.transform).AddComponent<Slider>(); p.musicSlider.maxValue = 100;
-            p.effectsSlider = Ui("Effects", panel.transform).AddComponent<Slider>(); p.effectsSlider.maxValue = 100;
-            p.musicButton = Ui("MusicMute", panel.transform).AddComponent<Button>();
-            p.effectsButton = Ui("EffectsMute", panel.transform).AddComponent<Button>();
-            p.invertToggle = Ui("Invert", panel.transform).AddComponent<Toggle>();
-            p.playButton = Ui("Play", panel.transform).AddComponent<Button>();
+            p.musicSlider = Go("Music", panel.transform).AddComponent<Slider>(); p.musicSlider.maxValue = 100;
+            p.effectsSlider = Go("Effects", panel.transform).AddComponent<Slider>(); p.effectsSlider.maxValue = 100;
+            p.musicButton = Go("MusicMute", panel.transform).AddComponent<Button>();
+            p.effectsButton = Go("EffectsMute", panel.transform).AddComponent<Button>();
+            p.invertToggle = Go("Invert", panel.transform).AddComponent<Toggle>();
+            p.playButton = Go("Play", panel.transform).AddComponent<Button>();
         });
         return page;
     }
@@ -153,10 +153,10 @@ public static class Scenes
     {
         var page = Page("PlayPage");
         page.AddComponent<Echelon>();
-        var play = Ui("Play", page.transform);
+        var play = Go("Play", page.transform);
         Add<SceneButton>(play, s => { s.gotoScene = levelSelect; s.doTransition = true; s.triggerOnButton = "A"; });
         Btn(play, play.GetComponent<SceneButton>().Click);
-        var levels = Ui("Levels", page.transform);
+        var levels = Go("Levels", page.transform);
         Add<MenuButton>(levels, m => m.levelSelectScene = levelSelect);
         Btn(levels, levels.GetComponent<MenuButton>().Click);
         return page;
@@ -165,22 +165,22 @@ public static class Scenes
     static GameObject StatsPage()
     {
         var page = Page("StatsPage");
-        var area = Ui("Area", page.transform);
+        var area = Go("Area", page.transform);
         Add<StatsEchelon>(page, e => e.individualArea = (RectTransform)area.transform);
-        var viewport = Ui("Viewport", area.transform);
-        var cards = Ui("Cards", viewport.transform);
+        var viewport = Go("Viewport", area.transform);
+        var cards = Go("Cards", viewport.transform);
         cards.AddComponent<VerticalLayoutGroup>();
         Add<StatsScroll>(area, s => { s.content = (RectTransform)cards.transform; s.viewport = (RectTransform)viewport.transform; s.yIntervals = 600; });
-        var card = Ui("StatsCard", _prefabs.transform);
+        var card = Go("StatsCard", _prefabs.transform);
         ((RectTransform)card.transform).sizeDelta = new Vector2(900, 600);
         Add<StatsCard>(card, c =>
         {
             c.organSprites = new[] { blank, blank, blank }; c.superGemSprite = blank;
             c.timeText = Txt("Time", card.transform); c.realtimeText = Txt("Realtime", card.transform); c.jumpText = Txt("Jumps", card.transform);
             c.gemsText = Txt("Gems", card.transform); c.challengeText = Txt("Challenges", card.transform);
-            c.organImage = Img("Organ", card.transform); c.gemImage = Img("Gem", card.transform); c.challengeArea = Ui("Challenge", card.transform);
+            c.organImage = Img("Organ", card.transform); c.gemImage = Img("Gem", card.transform); c.challengeArea = Go("Challenge", card.transform);
         });
-        var lockCard = Ui("LockCard", cards.transform);
+        var lockCard = Go("LockCard", cards.transform);
         Add<StatsLock>(lockCard, l => l.lockImageTransform = Img("Lock", lockCard.transform).transform);
         Add<StatsSpawner>(page, s => { s.statsCardPrefab = card; s.parentTransform = cards.transform; s.lockCard = lockCard; });
         Add<StatsProgress>(page, s => s.statsImage = Img("Progress", page.transform));
@@ -190,20 +190,20 @@ public static class Scenes
     static void LevelSelect() => Scene(levelSelect, root =>
     {
         var canvas = Canvas("Canvas", root.transform);
-        var toggleRect = Stretch(Ui("WideScreen", canvas));
+        var toggleRect = Stretch(Go("WideScreen", canvas));
         toggleRect.gameObject.AddComponent<WideScreenToggle>();
-        var worlds = Ui("Worlds", toggleRect);
+        var worlds = Go("Worlds", toggleRect);
         var worldsRect = (RectTransform)worlds.transform;
         worldsRect.anchorMin = worldsRect.anchorMax = worldsRect.pivot = new Vector2(0, 0.5f);
         worlds.AddComponent<HorizontalLayoutGroup>();
         var swipe = Add<SwipeWorlds>(worlds, s => { s.wideScreenToggle = toggleRect; s.rootCanvasRectTransform = (RectTransform)canvas; });
         Add<MoveBackground>(Img("Background", canvas).gameObject, m => { m.myRectTransform = (RectTransform)m.transform; m.targetRectTransform = worldsRect; });
 
-        var world = Ui("World", _prefabs.transform);
+        var world = Go("World", _prefabs.transform);
         ((RectTransform)world.transform).sizeDelta = new Vector2(1080, 1600);
-        var viewport = Ui("Viewport", world.transform);
+        var viewport = Go("Viewport", world.transform);
         ((RectTransform)viewport.transform).sizeDelta = new Vector2(1080, 1400);
-        var column = Ui("Levels", viewport.transform);
+        var column = Go("Levels", viewport.transform);
         column.AddComponent<VerticalLayoutGroup>();
         Add<LevelButtonSpawner>(column, s => { s.buttonPrefab = LevelButtonPrefab(); s.worldBackgroundSprites = new[] { blank, blank, blank }; s.bgImage = Img("Background", world.transform); });
         column.GetComponent<LevelButtonSpawner>().bgImage.gameObject.AddComponent<WorldImage>();
@@ -216,24 +216,24 @@ public static class Scenes
 
         foreach (var direction in new[] { -1, 1 })
         {
-            var arrow = Ui(direction > 0 ? "Left" : "Right", canvas);
+            var arrow = Go(direction > 0 ? "Left" : "Right", canvas);
             Add<ArrowClicker>(arrow, a => { a.direction = direction; a.swipeWorlds = swipe; });
             Add<ArrowHider>(arrow, a => { a.isRightArrow = direction < 0; a.image = arrow.AddComponent<Image>(); a.swipeWorlds = swipe; });
             arrow.AddComponent<ArrowBouncer>();
             Btn(arrow, arrow.GetComponent<ArrowClicker>().Click);
         }
-        var info = Ui("LevelInfo", canvas);
+        var info = Go("LevelInfo", canvas);
         Add<LevelInfoDisplay>(info, d =>
         {
             d.blueprintToSpriteOptions = SpriteOptions(); d.gemNotCaptured = d.gemCaptured = d.gemSuperCaptured = blank;
             d.levelText = Txt("Level", info.transform); d.levelSilhuette = Img("Silhouette", info.transform);
-            d.statsArea = Ui("Stats", info.transform); d.timeText = Txt("Time", d.statsArea.transform);
+            d.statsArea = Go("Stats", info.transform); d.timeText = Txt("Time", d.statsArea.transform);
             d.realTimeText = Txt("Realtime", d.statsArea.transform); d.jumpText = Txt("Jumps", d.statsArea.transform);
             d.gemImages = new[] { 0, 1, 2 }.Select(i => Img("Gem" + i, d.statsArea.transform)).ToArray();
-            d.challengeArea = Ui("Challenge", info.transform); d.challengeToggle = Ui("Toggle", d.challengeArea.transform).AddComponent<Toggle>();
+            d.challengeArea = Go("Challenge", info.transform); d.challengeToggle = Go("Toggle", d.challengeArea.transform).AddComponent<Toggle>();
         });
         Btn(info, info.GetComponent<LevelInfoDisplay>().Activate);
-        var back = Ui("Back", canvas);
+        var back = Go("Back", canvas);
         Add<BackButton>(back, b => { b.doTransition = true; b.clickOnButton = "B"; });
         Btn(back, back.GetComponent<BackButton>().Click);
         Add<InSceneLevelSelect>(root, s => { s.canvas = canvas.gameObject; s.worldButtonSpawner = spawner; s.levelSceneSo = level; });
@@ -244,16 +244,16 @@ public static class Scenes
 
     static GameObject LevelButtonPrefab()
     {
-        var button = Ui("LevelButton", _prefabs.transform);
+        var button = Go("LevelButton", _prefabs.transform);
         ((RectTransform)button.transform).sizeDelta = new Vector2(200, 200);
         var lb = Add<LevelButton>(button, b =>
         {
             b.levelScene = level; b.builderScene = builder; b.selectScale = 1.2f; b.selectTime = 0.2f;
             b.worldSprites = b.worldStars = new[] { blank, blank, blank }; b.worldColors = new[] { Color.white, Color.red, Color.white };
             b.blueprintToSpriteOptions = SpriteOptions(); b.playSprite = blank; b.lonelynessSprite = Blank();
-            b.devButtons = Ui("Dev", button.transform); b.customButtons = Ui("Custom", button.transform);
+            b.devButtons = Go("Dev", button.transform); b.customButtons = Go("Custom", button.transform);
             b.buttonImage = button.AddComponent<Image>(); b.silhuetteImage = Img("Silhouette", button.transform);
-            b.playImageContainer = Ui("Play", button.transform).transform; b.playImage = Img("PlayImage", b.playImageContainer);
+            b.playImageContainer = Go("Play", button.transform).transform; b.playImage = Img("PlayImage", b.playImageContainer);
             b.lockedImage = Img("Lock", button.transform); b.lockedImage.enabled = false; b.starImage = Img("Star", button.transform);
             b.selectedImage = Img("Selected", button.transform); b.levelText = Txt("Number", button.transform);
         });
@@ -295,30 +295,30 @@ public static class Scenes
         Add<InSceneLevel>(root, l => l.endScene = end);
 
         var canvas = Canvas("Canvas", root.transform);
-        var touch = Stretch(Ui("Touch", canvas)).gameObject.AddComponent<TouchInputHandler>();
+        var touch = Stretch(Go("Touch", canvas)).gameObject.AddComponent<TouchInputHandler>();
         Add<ShotManager>(root, s =>
         {
             s.magnitude = 10; s.precisionFactor = 0.3f; s.totalNormalJumps = 1; s.totalDoubleJumps = 0;
             s.ignoreRenderFrames = 2; s.minShotTime = 0.1f; s.touchInputHandler = touch; s.mySceneSO = level; s.maxDistance = 0.5f;
         });
-        var stick = Ui("Stick", canvas);
+        var stick = Go("Stick", canvas);
         stick.AddComponent<Stick>();
-        var thumb = Ui("Thumb", stick.transform);
+        var thumb = Go("Thumb", stick.transform);
         thumb.AddComponent<Image>();
         Add<Thumb>(thumb, t => { t.followAmount = 1; t.blinkTime = 0.05f; t.touchScale = 1.2f; });
-        Add<StickArrow>(Ui("Arrow", stick.transform), a => { a.thumb = thumb.transform; a.image = a.gameObject.AddComponent<Image>(); });
-        var hud = Ui("Hud", canvas);
-        var pause = Ui("Pause", hud.transform);
+        Add<StickArrow>(Go("Arrow", stick.transform), a => { a.thumb = thumb.transform; a.image = a.gameObject.AddComponent<Image>(); });
+        var hud = Go("Hud", canvas);
+        var pause = Go("Pause", hud.transform);
         Add<SceneButton>(pause, s => { s.gotoScene = settings; s.triggerOnEscape = true; s.triggerOnButton = "Start"; s.onlyClickableInThisScene = level; });
         Add<HideOnZoom>(hud, h => { hud.AddComponent<CanvasGroup>(); h.button = Btn(pause, pause.GetComponent<SceneButton>().Click); });
-        Add<HideInControllerMode>(Ui("TouchControls", canvas), h => h.canvas = h.gameObject.AddComponent<Canvas>());
+        Add<HideInControllerMode>(Go("TouchControls", canvas), h => h.canvas = h.gameObject.AddComponent<Canvas>());
         Add<SceneTreeDependent>(canvas.gameObject, d => { d.sceneDependentGameObject = hud; d.dependOnSceneSO = settings; d.inverselyDependent = true; });
-        Add<ControllerDependentSprite>(Ui("Hint", hud.transform), c => { c.gameObject.AddComponent<Image>(); c.mouseSprite = Blank(); c.controllerSprite = Blank(); });
-        var area = Ui("GameArea", canvas);
+        Add<ControllerDependentSprite>(Go("Hint", hud.transform), c => { c.gameObject.AddComponent<Image>(); c.mouseSprite = Blank(); c.controllerSprite = Blank(); });
+        var area = Go("GameArea", canvas);
         Add<WidescreenGameArea>(area, w => { w.borderLeft = Img("Left", area.transform); w.borderRight = Img("Right", area.transform); });
         var target = Go("BubbleTarget", bubble.transform, false);
         Add<NamedTarget>(target, n => { n.targetName = "bubble"; n.isInWorldSpace = true; });
-        Ui("Marker", canvas).AddComponent<StayOnTarget>().targetName = "bubble";
+        Go("Marker", canvas).AddComponent<StayOnTarget>().targetName = "bubble";
         var foreground = Go("Foreground", root.transform, false);
         Add<ForegroundObject>(foreground, f => { f.randomRadius = 1; f.spriteRenderer = foreground.AddComponent<SpriteRenderer>(); f.randomSprites = new[] { Blank(), Blank(), Blank() }; });
         var bunny = Go("Bunny", _prefabs.transform, false);
@@ -338,7 +338,7 @@ public static class Scenes
 
     static PauseAnimation Panel(Transform canvas)
     {
-        var panel = Ui("Panel", canvas);
+        var panel = Go("Panel", canvas);
         return Add<PauseAnimation>(panel, p => { p.hideY = -2000; p.animateInDuration = 0.3f; p.animateOutDuration = 0.3f; p.animatInEase = Ease.OutBack; p.animatOutEase = Ease.InBack; });
     }
 
@@ -346,8 +346,8 @@ public static class Scenes
     {
         var canvas = Canvas("Canvas", root.transform);
         var panel = Panel(canvas);
-        Add<PauseBackButton>(Ui("Back", panel.transform), b => b.pauseAnimation = panel);
-        var bg = Ui("Background", canvas);
+        Add<PauseBackButton>(Go("Back", panel.transform), b => b.pauseAnimation = panel);
+        var bg = Go("Background", canvas);
         Add<BgButton>(bg, b => b.pauseAnimation = panel);
         Btn(bg, bg.GetComponent<BgButton>().Click);
         Add<InSceneSettings>(root, s => s.canvas = canvas.gameObject);
@@ -361,11 +361,11 @@ public static class Scenes
         Button nextButton = null;
         foreach (var next in new[] { false, true })
         {
-            var button = Ui(next ? "Next" : "Replay", p);
+            var button = Go(next ? "Next" : "Replay", p);
             Add<ReplayButton>(button, r => { r.doGotoNextLevel = next; r.pauseAnimation = panel; });
             nextButton = Btn(button, button.GetComponent<ReplayButton>().Click);
         }
-        Add<CompletionStatsDisplay>(Ui("Stats", p), d =>
+        Add<CompletionStatsDisplay>(Go("Stats", p), d =>
         {
             d.gemNotCaptured = blank; d.gemPreviouslyCaptured = blank; d.gemCaptured = blank; d.gemSuper = blank;
             d.bestTimeSprite = d.bestRealtimeSprite = d.bestJumpsSprite = Blank();
@@ -390,7 +390,7 @@ public static class Scenes
         var page = Go("Page", _prefabs.transform, false);
         page.AddComponent<SpriteRenderer>();
         var canvas = Canvas("BackCanvas", root.transform);
-        var back = Ui("Back", canvas);
+        var back = Go("Back", canvas);
         back.AddComponent<BackButton>();
         Btn(back, back.GetComponent<BackButton>().Click);
         var book = Add<Book>(Go("Book", root.transform, false), b => b.pagePrefab = page);
@@ -408,8 +408,8 @@ public static class Scenes
     static void End() => Scene(end, root =>
     {
         var canvas = Canvas("Canvas", root.transform);
-        var viewport = Stretch(Ui("Viewport", canvas));
-        var credits = Ui("Credits", viewport);
+        var viewport = Stretch(Go("Viewport", canvas));
+        var credits = Go("Credits", viewport);
         ((RectTransform)credits.transform).sizeDelta = new Vector2(1000, 2000);
         var thanks = Img("Thanks", credits.transform);
         thanks.gameObject.AddComponent<EndCreditsStickyImage>();
@@ -435,7 +435,7 @@ public static class Scenes
 
     static SceneSO So(string buildName) => Add<SceneSO>(ScriptableObject.CreateInstance<SceneSO>(), s => s.buildName = buildName);
 
-    static WorldColorsSO Colors(string key) => Add<WorldColorsSO>(ScriptableObject.CreateInstance<WorldColorsSO>(), c => { c.key = key; c.worldColors = new[] { Color.white, Color.red, Color.black }; });
+    static WorldColorsSO Colors(string key) => Add<WorldColorsSO>(ScriptableObject.CreateInstance<WorldColorsSO>(), c => { c.key = key; c.worldColors = new[] { Color.white, Color.red, Color.clear }; });
 
     static GameObject Root(string name)
     {
@@ -451,8 +451,6 @@ public static class Scenes
         if (ui) go.AddComponent<RectTransform>();
         return go;
     }
-
-    static GameObject Ui(string name, Transform parent) => Go(name, parent);
 
     static Transform Canvas(string name, Transform parent)
     {
@@ -472,8 +470,8 @@ public static class Scenes
         return rt;
     }
 
-    static Image Img(string name, Transform parent) { var image = Ui(name, parent).AddComponent<Image>(); image.sprite = blank; return image; }
-    static Text Txt(string name, Transform parent) => Ui(name, parent).AddComponent<Text>();
+    static Image Img(string name, Transform parent) { var image = Go(name, parent).AddComponent<Image>(); image.sprite = blank; return image; }
+    static Text Txt(string name, Transform parent) => Go(name, parent).AddComponent<Text>();
 
     static Button Btn(GameObject go, UnityAction click)
     {

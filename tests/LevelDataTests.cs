@@ -147,8 +147,8 @@ public class LevelDataTests : GameTest
     public void CurrentLevelPersistsAndMovesAcrossWorldsUntilTheLastWorld()
     {
         CurrentLevel.SetLevel(new LevelInfo(1, 3));
-        Assert.Equal(1, FreshStart.Field(new FreshStart(DataPath).Call("ProgressLoaderSaver", "GetCurrentLevel"), "worldNum"));
-        Assert.Equal(3, FreshStart.Field(new FreshStart(DataPath).Call("ProgressLoaderSaver", "GetCurrentLevel"), "levelNum"));
+        var saved = new FreshStart(DataPath).Call("ProgressLoaderSaver", "GetCurrentLevel");
+        Assert.Equal((1, 3), ((int)FreshStart.Field(saved, "worldNum"), (int)FreshStart.Field(saved, "levelNum")));
         Assert.True(CurrentLevel.NextLevel());
         Assert.Equal(new LevelInfo(2, 0), CurrentLevel.levelInfo);
         Assert.False(CurrentLevel.PreviousLevel());

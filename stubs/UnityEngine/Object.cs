@@ -29,7 +29,6 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
 
-        public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Clone(original, parent, worldPositionStays, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, false, (position, rotation));
@@ -51,7 +50,6 @@ namespace UnityEngine
                 if (pair.Key is Component from) Serialization.CopyFields(from, (Component)pair.Value, map);
             clone.name = source.name + "(Clone)";
             if (parent) clone.transform.SetParent(parent, worldStays);
-            else clone.transform.localPosition = source.transform.position;
             if (placement is var (position, rotation))
             {
                 clone.transform.position = position;

@@ -132,7 +132,7 @@ namespace UnityEngine
     {
         public Collider2D collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public ContactPoint2D[] contacts { get; }
+        readonly ContactPoint2D[] contacts;
 
         public Collision2D(Collider2D collider, Vector2 normal)
         {

@@ -15,7 +15,7 @@ namespace UnityEngine
     public static partial class UnityHost
     {
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-stand-in");
-        public static string resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static readonly string resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string version = "1.0";
         public static bool debugBuild;
 
@@ -54,7 +54,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
     }
 
@@ -118,7 +117,6 @@ namespace UnityEngine
         public static bool isDebugBuild => UnityHost.debugBuild;
         public static void Log(object message) => Write("", message);
         public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
-        public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogException(Exception e) => Write("Exception: ", e);
@@ -200,7 +198,7 @@ namespace UnityEngine
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => JsonSerializer.Deserialize(json, type, _options);
 
-        public static void FromJsonOverwrite(string json, object target)
+        internal static void FromJsonOverwrite(string json, object target)
         {
             var fields = target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             foreach (var p in JsonDocument.Parse(json).RootElement.EnumerateObject())
@@ -222,9 +220,8 @@ namespace UnityEngine
         // A text file is a TextAsset; a ScriptableObject is its fields as JSON (path.json).
         public static T Load<T>(string path) where T : Object
         {
-            var file = Directory.Exists(Path.GetDirectoryName(Full(path)))
-                ? Directory.GetFiles(Path.GetDirectoryName(Full(path)), Path.GetFileName(path) + ".*").FirstOrDefault()
-                : null;
+            var dir = Path.GetDirectoryName(Full(path));
+            var file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
             return file == null ? null : (T)Read(file, typeof(T));
         }
 

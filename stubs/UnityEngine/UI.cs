@@ -166,7 +166,7 @@ namespace UnityEngine.UI
     {
         public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue = 0, maxValue = 1;
+        public float maxValue = 1;
         [SerializeField] float _value;
 
         public float value
@@ -174,7 +174,7 @@ namespace UnityEngine.UI
             get => _value;
             set
             {
-                var v = Mathf.Clamp(value, minValue, maxValue);
+                var v = Mathf.Clamp(value, 0, maxValue);
                 if (v == _value) return;
                 _value = v;
                 onValueChanged.Invoke(v);
@@ -189,7 +189,6 @@ namespace UnityEngine.UI
     // itself to hold them, as Unity's layout groups with a content size fitter do each frame.
     public abstract class LayoutGroup : MonoBehaviour
     {
-        public float spacing;
         protected abstract bool horizontal { get; }
 
         void LateUpdate()
@@ -201,9 +200,8 @@ namespace UnityEngine.UI
                 if (!child.gameObject.activeSelf || !(child is RectTransform c)) continue;
                 c.anchorMin = c.anchorMax = c.pivot = horizontal ? new Vector2(0, 0.5f) : new Vector2(0.5f, 1);
                 c.anchoredPosition = horizontal ? new Vector2(pos, 0) : new Vector2(0, -pos);
-                pos += (horizontal ? c.rect.width : c.rect.height) + spacing;
+                pos += horizontal ? c.rect.width : c.rect.height;
             }
-            pos = Mathf.Max(0, pos - spacing);
             rt.sizeDelta = horizontal ? new Vector2(pos, rt.sizeDelta.y) : new Vector2(rt.sizeDelta.x, pos);
         }
     }
