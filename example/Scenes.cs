@@ -52,7 +52,7 @@ public static class Scenes
         var cover = Stretch(Go("Transition", canvas));
         var emojis = Go("LoadingEmojis", cover.transform);
         var sequences = new[] { true, false }.Select(isStart => Add<EmojiSequenceSO>(ScriptableObject.CreateInstance<EmojiSequenceSO>(), s =>
-            { s.levelInfo = new LevelInfo(1, 0); s.positioning = isStart ? EmojiPositioning.start : EmojiPositioning.end; s.emoji = blank; })).ToArray();
+            { s.levelInfo = new LevelInfo(1, 1); s.positioning = isStart ? EmojiPositioning.start : EmojiPositioning.end; s.emoji = blank; })).ToArray();
         Add<LoadingEmojisController>(emojis, l =>
         {
             l.emojis = ScriptableObject.CreateInstance<EmojiSequenceSetSO>();
@@ -257,7 +257,7 @@ public static class Scenes
             b.lockedImage = Img("Lock", button.transform); b.lockedImage.enabled = false; b.starImage = Img("Star", button.transform);
             b.selectedImage = Img("Selected", button.transform); b.levelText = Txt("Number", button.transform);
         });
-        button.AddComponent<LevelButtonAnimator>();
+        button.AddComponent<LevelButtonAnimator>().scaleFactor = 0.00001f; // a pixel is a hundredth of a world unit or less
         Btn(button, lb.Click);
         return button;
     }
@@ -272,9 +272,9 @@ public static class Scenes
         Add<BubbleSpawnController>(root, s => { s.spawnPoint = spawn.transform; s.respawnTime = 0.5f; });
         Block("Floor", root, Ground, new Vector2(0, 0), new Vector2(20, 1));
         Block("Spikes", root, Deadly, new Vector2(8, 5), new Vector2(1, 10));
-        var spring = Block("Spring", root, Register, new Vector2(-8, 5), new Vector2(1, 10));
+        var spring = Block("Spring", root, Ground, new Vector2(-8, 5), new Vector2(1, 10));
         Add<RegisterTrajectory>(spring, r => { r.spriteRenderer = spring.GetComponent<SpriteRenderer>(); r.highlightColor = Color.red; });
-        Add<WinZone>(Block("Goal", root, 0, new Vector2(-4, 5), new Vector2(2, 2)), w => { w.completeScene = complete; w.GetComponent<BoxCollider2D>().isTrigger = true; });
+        Add<WinZone>(Block("Goal", root, 0, new Vector2(-4, 5), new Vector2(2, 2)), w => { w.completeScene = complete; w.endScene = end; w.GetComponent<BoxCollider2D>().isTrigger = true; });
         var trajectory = Go("Trajectory", root.transform, false);
         trajectory.AddComponent<LineRenderer>();
         Add<Trajectory>(trajectory, t =>
@@ -292,7 +292,7 @@ public static class Scenes
             c.levelScene = level; c.comicScene = comic;
             c.comics = new[] { Add<ComicSO>(ScriptableObject.CreateInstance<ComicSO>(), s => { s.beforeLevel = new LevelInfo(1, 1); s.frames = new[] { blank, blank, blank }; }) };
         });
-        Add<InSceneLevel>(root, l => l.endScene = end);
+        root.AddComponent<InSceneLevel>();
 
         var canvas = Canvas("Canvas", root.transform);
         var touch = Stretch(Go("Touch", canvas)).gameObject.AddComponent<TouchInputHandler>();
@@ -312,7 +312,7 @@ public static class Scenes
         Add<SceneButton>(pause, s => { s.gotoScene = settings; s.triggerOnEscape = true; s.triggerOnButton = "Start"; s.onlyClickableInThisScene = level; });
         Add<HideOnZoom>(hud, h => { hud.AddComponent<CanvasGroup>(); h.button = Btn(pause, pause.GetComponent<SceneButton>().Click); });
         Add<HideInControllerMode>(Go("TouchControls", canvas), h => h.canvas = h.gameObject.AddComponent<Canvas>());
-        Add<SceneTreeDependent>(canvas.gameObject, d => { d.sceneDependentGameObject = hud; d.dependOnSceneSO = settings; d.inverselyDependent = true; });
+        Add<SceneTreeDependent>(canvas.gameObject, d => { d.sceneDependentGameObject = pause; d.dependOnSceneSO = settings; d.inverselyDependent = true; });
         Add<ControllerDependentSprite>(Go("Hint", hud.transform), c => { c.gameObject.AddComponent<Image>(); c.mouseSprite = Blank(); c.controllerSprite = Blank(); });
         var area = Go("GameArea", canvas);
         Add<WidescreenGameArea>(area, w => { w.borderLeft = Img("Left", area.transform); w.borderRight = Img("Right", area.transform); });
@@ -357,6 +357,7 @@ public static class Scenes
     {
         var canvas = Canvas("Canvas", root.transform);
         var panel = Panel(canvas);
+        panel.backOnDrag = false;
         var p = panel.transform;
         Button nextButton = null;
         foreach (var next in new[] { false, true })

@@ -55,12 +55,13 @@ public class Book : MonoBehaviour
         PlacePages();
     }
 
-    // A page lies behind the ones before it until it is turned, then comes to the front
+    // A page lies behind the ones before it until it is turned, then leaves the view
     private void PlacePages()
     {
         for (int i = 0; i < _pages.Count; i++)
         {
             _pages[i].transform.localPosition = new Vector3(0, 0, (i - transition) * pageSpacing);
+            _pages[i].SetActive(i + 1 > transition);
         }
     }
 

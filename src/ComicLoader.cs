@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// Knows which comic comes before which level, and opens the comic scene when play reaches it
+// Knows which comic comes before which level, and opens the comic scene when play arrives at it
 public class ComicLoader : MonoBehaviour
 {
     public static ComicLoader instance;
@@ -17,6 +17,9 @@ public class ComicLoader : MonoBehaviour
     // The level the last comic came before, and how many levels follow it until the next comic
     public int previousComicLevel { get; private set; }
     public int numberOfLevelsInSequence { get; private set; }
+
+    // The level that play last arrived at
+    private LevelInfo _arrivedLevel;
 
     private void Awake()
     {
@@ -49,7 +52,8 @@ public class ComicLoader : MonoBehaviour
         {
             MakeProgression();
         }
-        else if (SceneBehaviour.current.mySceneSO == levelScene)
+        // Next moved play on to another level while a scene covered the level
+        else if (SceneBehaviour.current.mySceneSO == levelScene && !CurrentLevel.levelInfo.Equals(_arrivedLevel))
         {
             OpenComicIfAny();
         }
@@ -58,7 +62,7 @@ public class ComicLoader : MonoBehaviour
     // A comic is shown before its level until that level is completed
     private void OpenComicIfAny()
     {
-        var levelInfo = CurrentLevel.levelInfo;
+        var levelInfo = _arrivedLevel = CurrentLevel.levelInfo;
         var comic = Array.Find(comics, c => c.beforeLevel.Equals(levelInfo));
         if (comic && !ProgressLoaderSaver.GetLevelProgress(levelInfo).levelStats.isCompleted)
         {

@@ -1,11 +1,8 @@
-using System.Collections;
 using UnityEngine;
 
 public class InSceneLevel : InScene
 {
     public static InSceneLevel instance;
-
-    public SceneSO endScene;
 
     private void Awake()
     {
@@ -28,19 +25,5 @@ public class InSceneLevel : InScene
         {
             BubbleSpawnController.instance.ScheduleRespawn();
         }
-        else
-        {
-            StartCoroutine(GotoEndCr());
-        }
-    }
-
-    // After the last level the end scene opens, once the level is on top again
-    private IEnumerator GotoEndCr()
-    {
-        while (SceneBehaviour.current.inScene != this || SceneLoader.instance.isWorking)
-        {
-            yield return null;
-        }
-        SceneLoader.instance.LoadScene(endScene);
     }
 }

@@ -42,11 +42,12 @@ public class SceneLoader : MonoBehaviour
         Switch(OpenCr(sceneSO), doTransition);
     }
 
+    // A Back that arrives while a switch runs or waits closes nothing more, and the last scene stays
     public void Back(bool doTransition = true)
     {
-        if (_stack.Count > 1)
+        if (!isWorking && _stack.Count > 1)
         {
-            Switch(CloseCr(), doTransition);
+            Switch(CloseCr(_stack[_stack.Count - 2]), doTransition);
         }
     }
 
@@ -83,6 +84,13 @@ public class SceneLoader : MonoBehaviour
 
     private IEnumerator OpenCr(SceneSO sceneSO)
     {
+        // A scene that is already open is returned to
+        var open = _stack.Find(s => s.mySceneSO == sceneSO);
+        if (open)
+        {
+            yield return CloseCr(open);
+            yield break;
+        }
         var previous = SceneBehaviour.current;
         yield return SceneManager.LoadSceneAsync(sceneSO.buildName, LoadSceneMode.Additive);
         var sceneBehaviour = SceneBehaviour.sceneBehaviours[sceneSO.buildName];
@@ -98,17 +106,26 @@ public class SceneLoader : MonoBehaviour
             SceneBehaviour.OnLoadComplete(sceneSO);
     }
 
-    private IEnumerator CloseCr()
+    // Closes the scenes above the given one, then shows it again
+    private IEnumerator CloseCr(SceneBehaviour target)
     {
-        var closing = _stack[_stack.Count - 1];
-        _stack.RemoveAt(_stack.Count - 1);
-        SceneBehaviour.current = _stack[_stack.Count - 1];
-        yield return closing.inScene.SetVisibility(false);
-        closing.isLoaded = false;
-        yield return SceneManager.UnloadSceneAsync(closing.mySceneSO.buildName);
-        yield return SceneBehaviour.current.inScene.SetVisibility(true);
-        if (SceneBehaviour.OnUnloadComplete != null)
-            SceneBehaviour.OnUnloadComplete(closing.mySceneSO);
+        var closed = new List<SceneSO>();
+        SceneBehaviour.current = target;
+        while (_stack[_stack.Count - 1] != target)
+        {
+            var closing = _stack[_stack.Count - 1];
+            _stack.RemoveAt(_stack.Count - 1);
+            if (closed.Count == 0)
+                yield return closing.inScene.SetVisibility(false);
+            closing.isLoaded = false;
+            yield return SceneManager.UnloadSceneAsync(closing.mySceneSO.buildName);
+            closed.Add(closing.mySceneSO);
+        }
+        if (closed.Count == 0) yield break;
+        yield return target.inScene.SetVisibility(true);
+        foreach (var sceneSO in closed)
+            if (SceneBehaviour.OnUnloadComplete != null)
+                SceneBehaviour.OnUnloadComplete(sceneSO);
     }
 
     private IEnumerator ReplaceCr(SceneSO sceneSO)

@@ -35,7 +35,8 @@ public class StatsRecorder : MonoBehaviour
 
     private void Update()
     {
-        if (!_isRecording) return;
+        // The clock runs only while the level is the scene on top
+        if (!_isRecording || !(SceneBehaviour.current.inScene is InSceneLevel)) return;
         currentStats.time += Time.deltaTime;
         currentStats.realtime += Time.unscaledDeltaTime;
     }

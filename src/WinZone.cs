@@ -9,6 +9,7 @@ public class WinZone : MonoBehaviour
     public float winDelay = 0.5f;
     [Header("Assets")]
     public SceneSO completeScene;
+    public SceneSO endScene;
 
     private bool _isWon;
 
@@ -36,9 +37,13 @@ public class WinZone : MonoBehaviour
         StartCoroutine(WinCr());
     }
 
+    // After the last level the end scene and its credits follow in place of the completion
     private IEnumerator WinCr()
     {
         yield return new WaitForSeconds(winDelay);
-        SceneLoader.instance.LoadScene(completeScene, false);
+        if (CurrentLevel.CheckNextLevel())
+            SceneLoader.instance.LoadScene(completeScene, false);
+        else
+            SceneLoader.instance.LoadScene(endScene);
     }
 }

@@ -38,10 +38,18 @@ public class ComicTests : GameTest
     }
 
     [Fact]
-    public void TheCreditsScrollFasterWhileTouchedShowTheGhostAndReturnToTheMenu()
+    public void WinningTheLastLevelRollsTheCreditsFastWhileTouchedThenReturnsToTheOneMenu()
     {
+        for (var i = 0; i < 7; i++) ProgressLoaderSaver.CompleteLevel(new LevelInfo(1 + i / 4, i % 4), Stats(5, 2), false);
+        CurrentLevel.SetLevel(new LevelInfo(2, 3));
         Boot();
-        Open(Scenes.end);
+        PlayCurrentLevel();
+        ShootIntoTheGoal();
+        Assert.Equal("End", Top);
+        Assert.False(SceneBehaviour.sceneBehaviours["Complete"].isLoaded);
+        Assert.True(ProgressLoaderSaver.GetLevelProgress(new LevelInfo(2, 3)).levelStats.isCompleted);
+        Assert.True(Logged("Audio.State state_world falling_in_love"));
+
         var scroller = Find<EndCreditsScroller>();
         var credits = scroller.endCreditsTransform;
         var start = credits.anchoredPosition.y;
@@ -57,5 +65,9 @@ public class ComicTests : GameTest
         UnityHost.keys.Clear();
         Wait(3);
         Assert.Equal("Menu", Top);
+        Assert.Equal(new[] { "Menu" }, SceneBehaviour.sceneBehaviours.Values.Where(b => b.isLoaded).Select(b => b.mySceneSO.buildName));
+        Assert.Single(FindAll<InSceneMenu>());
+        Assert.Empty(FindAll<Bubble>());
+        Assert.Empty(FindAll<ComicLoader>());
     }
 }

@@ -69,6 +69,48 @@ public abstract class GameTest : IDisposable
         UnityHost.Step();
     }
 
+    // A click on a control (a Button or Toggle on the object) as the event system sends it.
+    protected static void Click(Component control)
+    {
+        foreach (var h in control.GetComponents<IPointerClickHandler>()) h.OnPointerClick(Pointer(control.transform.position));
+        UnityHost.Step();
+    }
+
+    // From the menu: Play, then the level select's selected (current) level is clicked to play it.
+    protected static void PlayCurrentLevel()
+    {
+        Click(FindAll<SceneButton>().Single(b => b.gotoScene == Scenes.levelSelect));
+        Wait(2);
+        if (Top == "LevelSelect") Click(LevelButton.selectedLevelButton);
+        Wait(2);
+        Assert.Equal("Level", Top);
+    }
+
+    // Aims by dragging from a point and lets go: a shot of the player's.
+    protected static void Aim(Vector2 drag, Vector2? from = null)
+    {
+        var start = from ?? new Vector2(540, 900);
+        UnityHost.mousePosition = start;
+        Find<TouchInputHandler>().OnPointerDown(Pointer(start));
+        UnityHost.Step();
+        UnityHost.mousePosition = start + drag;
+        UnityHost.Frames(10);
+    }
+
+    protected static void Release()
+    {
+        Find<TouchInputHandler>().OnPointerUp(Pointer(Input.mousePosition));
+        UnityHost.Step();
+    }
+
+    // The shot from the spawn point into the example level's goal.
+    protected static void ShootIntoTheGoal()
+    {
+        Aim(new Vector2(-100, 173));
+        Release();
+        Wait(1.5f);
+    }
+
     protected static PointerEventData Pointer(Vector2 position, Vector2 delta = default) =>
         new PointerEventData(EventSystem.current) { position = position, delta = delta };
 

@@ -16,7 +16,7 @@ public class LevelDataTests : GameTest
         File.WriteAllText(LevelFile(dir, 1, 1), File.ReadAllText(LevelFile(dir, 1, 1)).Replace("Up we go", "Local"));
 
         var next = new FreshStart(dir);
-        Assert.Equal(new[] { 1, 4, 3 }, (System.Collections.Generic.List<int>)next.Get("BlueprintHolder", "levelCount"));
+        Assert.Equal(new[] { 1, 4, 4 }, (System.Collections.Generic.List<int>)next.Get("BlueprintHolder", "levelCount"));
         Assert.Equal("Local", FreshStart.Field(next.Call("BlueprintHolder", "GetBlueprint", next.Level(1, 1)), "blueprintInfo.title"));
     }
 
@@ -32,7 +32,7 @@ public class LevelDataTests : GameTest
         new FreshStart(dir).Get("BlueprintHolder", "worldCount");
         Assert.Contains("Hello Ymer", File.ReadAllText(LevelFile(dir, 1, 0)));
         Assert.Contains("Mine", File.ReadAllText(LevelFile(dir, 0, 0)));
-        Assert.Equal("{\"modified\":1000}", File.ReadAllText(Path.Combine(dir, "worldPackInfo.json")));
+        Assert.Equal("{\"modified\":1001}", File.ReadAllText(Path.Combine(dir, "worldPackInfo.json")));
     }
 
     [Fact]
@@ -74,12 +74,12 @@ public class LevelDataTests : GameTest
 
         Button(2, 2).MoveWorld(true);
         Wait(1);
-        Assert.Equal((5, 2), (BlueprintHolder.levelCount[1], BlueprintHolder.levelCount[2]));
+        Assert.Equal((5, 3), (BlueprintHolder.levelCount[1], BlueprintHolder.levelCount[2]));
         Assert.Equal("Last jump", Title(1, 4));
         Button(1, 4).MoveWorld(false);
         Wait(1);
-        Assert.Equal((4, 3), (BlueprintHolder.levelCount[1], BlueprintHolder.levelCount[2]));
-        Assert.Equal("Last jump", Title(2, 2));
+        Assert.Equal((4, 4), (BlueprintHolder.levelCount[1], BlueprintHolder.levelCount[2]));
+        Assert.Equal("Last jump", Title(2, 3));
         Button(1, 0).Click();
         Button(1, 0).Click();
         Wait(2);
@@ -135,7 +135,7 @@ public class LevelDataTests : GameTest
         Boot();
         var panel = Find<SettingsPanel>();
         panel.UnlockAll();
-        Assert.Equal(3, ProgressLoaderSaver.GetWorldProgress(2).levelsCompleted);
+        Assert.Equal(4, ProgressLoaderSaver.GetWorldProgress(2).levelsCompleted);
         Assert.True(ProgressLoaderSaver.GetLevelProgress(new LevelInfo(1, 3)).levelStatsChallenge.superGem);
         PlayerPrefs.SetInt("invert", 1);
         panel.ResetProgress();
@@ -152,11 +152,11 @@ public class LevelDataTests : GameTest
         Assert.True(CurrentLevel.NextLevel());
         Assert.Equal(new LevelInfo(2, 0), CurrentLevel.levelInfo);
         Assert.False(CurrentLevel.PreviousLevel());
-        CurrentLevel.SetLevel(new LevelInfo(2, 2));
+        CurrentLevel.SetLevel(new LevelInfo(2, 3));
         Assert.False(CurrentLevel.NextLevel());
-        Assert.Equal(new LevelInfo(2, 2), CurrentLevel.levelInfo);
+        Assert.Equal(new LevelInfo(2, 3), CurrentLevel.levelInfo);
         Assert.True(CurrentLevel.PreviousLevel());
-        Assert.Equal(new LevelInfo(2, 1), CurrentLevel.levelInfo);
+        Assert.Equal(new LevelInfo(2, 2), CurrentLevel.levelInfo);
     }
 
     [Fact]

@@ -122,25 +122,32 @@ public class LevelSelectTests : GameTest
     }
 
     [Fact]
-    public void AColumnScrollsVerticallyAndSettlesInsideItsBounds()
+    public void TheColumnOnScreenIsCurrentScrollsVerticallyAndSettlesInsideItsBounds()
     {
-        Complete(1, 0);
+        Complete(1, 0, 1, 2, 3);
         OpenLevelSelect(new LevelInfo(1, 0));
-        var column = Find<VerticalScrollable>();
+        var columns = FindAll<VerticalScrollable>().OrderBy(v => v.levelButtonSpawner.worldNum).ToArray();
+        Assert.Same(columns[0], VerticalScrollable.currentVerticalScrollable);
         UnityHost.mousePosition = new Vector2(5000, 5000);
-        Press(KeyCode.Mouse0);
+        UnityHost.keys.Add(KeyCode.Mouse0);
+        UnityHost.Step();
+        UnityHost.keys.Clear();
         Assert.Null(VerticalScrollable.currentVerticalScrollable);
-        UnityHost.mousePosition = new Vector2(540, 960);
-        Press(KeyCode.Mouse0);
-        Assert.Same(column, VerticalScrollable.currentVerticalScrollable);
+        var arrows = FindAll<ArrowClicker>();
+        Click(arrows.Single(a => a.direction < 0));
+        Wait(1);
+        Assert.Same(columns[1], VerticalScrollable.currentVerticalScrollable);
+        Click(arrows.Single(a => a.direction > 0));
+        Wait(1);
+        Assert.Same(columns[0], VerticalScrollable.currentVerticalScrollable);
 
         Drag(Find<SwipeWorlds>(), new Vector2(540, 900), new Vector2(0, 60));
-        Assert.Equal(300, column.content.anchoredPosition.y, 0);
+        Assert.Equal(300, columns[0].content.anchoredPosition.y, 0);
         Wait(1);
-        Assert.Equal(0, column.content.anchoredPosition.y, 0);
-        column.levelHeight = 600;
-        column.SetPosition(new LevelInfo(1, 3), true);
-        Assert.Equal(4 * 600 - 1400, column.content.anchoredPosition.y, 0);
+        Assert.Equal(0, columns[0].content.anchoredPosition.y, 0);
+        columns[0].levelHeight = 600;
+        columns[0].SetPosition(new LevelInfo(1, 3), true);
+        Assert.Equal(4 * 600 - 1400, columns[0].content.anchoredPosition.y, 0);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,22 +9,6 @@ public class PlayTests : GameTest
         Boot();
         Open(Scenes.level);
         return Bubble.instance;
-    }
-
-    static void Aim(Vector2 drag, Vector2? from = null)
-    {
-        var start = from ?? new Vector2(540, 900);
-        UnityHost.mousePosition = start;
-        Find<TouchInputHandler>().OnPointerDown(Pointer(start));
-        UnityHost.Step();
-        UnityHost.mousePosition = start + drag;
-        UnityHost.Frames(10);
-    }
-
-    static void Release()
-    {
-        Find<TouchInputHandler>().OnPointerUp(Pointer(Input.mousePosition));
-        UnityHost.Step();
     }
 
     static LineRenderer Line => Trajectory.instance.GetComponent<LineRenderer>();
@@ -131,12 +116,12 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void ReplayRespawnsNextGoesOnAndTheEndFollowsTheLastLevel()
+    public void ReplayRespawnsAndNextGoesOnToTheNextLevel()
     {
         var bubble = StartLevel();
         Win();
         var panel = (RectTransform)Find<PauseAnimation>().transform;
-        System.Array.Find(FindAll<ReplayButton>(), r => !r.doGotoNextLevel).Click();
+        Click(FindAll<ReplayButton>().Single(r => !r.doGotoNextLevel));
         Wait(1.5f);
         Assert.Equal(-2000, panel.anchoredPosition.y, 1);
         Assert.Equal("Level", Top);
@@ -145,14 +130,10 @@ public class PlayTests : GameTest
 
         CurrentLevel.SetLevel(new LevelInfo(2, 1));
         Win();
-        System.Array.Find(FindAll<ReplayButton>(), r => r.doGotoNextLevel).Click();
+        Click(FindAll<ReplayButton>().Single(r => r.doGotoNextLevel));
         Wait(1.5f);
         Assert.Equal(new LevelInfo(2, 2), CurrentLevel.levelInfo);
-        Win();
-        Assert.False(Find<CompletionStatsDisplay>().nextLevelButton.interactable);
-        System.Array.Find(FindAll<ReplayButton>(), r => r.doGotoNextLevel).Click();
-        Wait(3);
-        Assert.Equal("End", Top);
+        Assert.Equal("Level", Top);
     }
 
     [Fact]

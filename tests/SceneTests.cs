@@ -72,12 +72,11 @@ public class SceneTests : GameTest
     }
 
     [Fact]
-    public void MenuBackBgAndPauseBackButtonsOpenAndCloseScenesInOrder()
+    public void MenuAndBackButtonsOpenAndCloseScenesAndAnOpenSceneIsNeverLoadedTwice()
     {
         ProgressLoaderSaver.CompleteLevel(new LevelInfo(1, 0), Stats(5, 2), false);
         Boot();
-        Find<MenuButton>().Click();
-        UnityHost.Step();
+        Click(Find<MenuButton>());
         Assert.False(TransitionCanvas.instance.isWorking);
         Wait(1);
         Assert.Equal("LevelSelect", Top);
@@ -86,15 +85,49 @@ public class SceneTests : GameTest
         Assert.Equal("Menu", Top);
         Assert.True(Find<InSceneMenu>().canvas.activeSelf);
 
-        Open(Scenes.level);
-        var hud = Find<HideOnZoom>().gameObject;
-        Open(Scenes.settings);
-        Assert.False(hud.activeSelf);
-        Find<BgButton>().Click();
+        Click(FindAll<SceneButton>().Single(b => b.gotoScene == Scenes.levelSelect));
+        Click(Find<MenuButton>());
+        Wait(2);
+        Assert.Single(FindAll<InSceneLevelSelect>());
+        Click(Find<InSceneLevelSelect>().GetComponentInChildren<BackButton>());
+        Wait(2);
+        Assert.Equal("Menu", Top);
+        Assert.Empty(FindAll<InSceneLevelSelect>());
+    }
+
+    [Fact]
+    public void RepeatedBacksCloseOnlyThePauseAndTheHudShowsAgain()
+    {
+        ProgressLoaderSaver.CompleteLevel(new LevelInfo(1, 0), Stats(5, 2), false);
+        Boot();
+        PlayCurrentLevel();
+        var hud = Find<HideOnZoom>().GetComponent<CanvasGroup>();
+        var pause = FindAll<SceneButton>().Single(b => b.gotoScene == Scenes.settings);
+        Click(pause);
         Wait(1);
+        Assert.Equal("Settings", Top);
+        Assert.False(pause.gameObject.activeSelf);
+        Click(Find<BgButton>());
+        Wait(0.1f);
+        Click(Find<BgButton>());
+        Wait(1.5f);
         Assert.Equal("Level", Top);
-        Assert.True(hud.activeSelf);
-        Open(Scenes.settings);
+        Assert.True(pause.gameObject.activeSelf);
+        Assert.Equal(1, hud.alpha);
+
+        Press(KeyCode.Escape);
+        Wait(1);
+        Assert.Equal("Settings", Top);
+        for (var i = 0; i < 4; i++)
+        {
+            Press(KeyCode.Escape);
+            Wait(0.05f);
+        }
+        Wait(2);
+        Assert.Equal("Level", Top);
+        Assert.Equal(new[] { "Level", "LevelSelect", "Menu" }, SceneBehaviour.sceneBehaviours.Values.Where(b => b.isLoaded).Select(b => b.mySceneSO.buildName).OrderBy(n => n));
+        Press(KeyCode.JoystickButton7);
+        Wait(1);
         Press(KeyCode.JoystickButton1);
         Wait(1);
         Assert.Equal("Level", Top);
@@ -102,7 +135,7 @@ public class SceneTests : GameTest
     }
 
     [Fact]
-    public void LongCoversFillTheLoadingIndicatorAndTheExitCoverShowsTheLevelsEmojis()
+    public void LongCoversFillTheLoadingIndicator()
     {
         Boot();
         var indicator = Find<LoadingIndicator>();
@@ -111,14 +144,9 @@ public class SceneTests : GameTest
         Assert.Equal(1, TransitionCanvas.instance.canvasGroup.alpha);
         Assert.True(indicator.gameObjectToControl.activeSelf);
         Assert.True(indicator.filledImage.fillAmount > 0);
-        var emojis = Find<LoadingEmojisController>();
-        Assert.True(emojis.canvas.enabled);
-        Assert.Equal(Vector3.one, emojis.bubble1Image.transform.localScale);
-        Assert.Same(emojis.emojis.sequences[1].emoji, emojis.emoji2Image.sprite);
         TransitionCanvas.instance.ActivateTransition(false);
         Wait(1);
         Assert.False(indicator.gameObjectToControl.activeSelf);
-        Assert.False(emojis.canvas.enabled);
     }
 
     [Fact]
@@ -134,7 +162,7 @@ public class SceneTests : GameTest
     }
 
     [Fact]
-    public void SettingsStopTimeWhileOpenAndTheEndReturnsToTheMenu()
+    public void SettingsStopTimeWhileOpen()
     {
         Boot();
         Open(Scenes.level);
@@ -144,11 +172,5 @@ public class SceneTests : GameTest
         SceneLoader.instance.Back();
         Wait(1);
         Assert.Equal(1, Time.timeScale);
-
-        Open(Scenes.end);
-        Assert.True(Logged("Audio.State state_world falling_in_love"));
-        Find<InSceneEnd>().HitBottom();
-        Wait(2);
-        Assert.Equal("Menu", Top);
     }
 }

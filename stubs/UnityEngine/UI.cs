@@ -185,8 +185,9 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.UI
 {
-    // Lays the active children out in a row or a column, left to right or top down, and sizes
-    // itself to hold them, as Unity's layout groups with a content size fitter do each frame.
+    // Lays the active children out in a row or a column, left to right or top down, each placed
+    // by its own pivot, and sizes itself to hold them, as Unity's layout groups with a content
+    // size fitter do each frame.
     public abstract class LayoutGroup : MonoBehaviour
     {
         protected abstract bool horizontal { get; }
@@ -198,9 +199,12 @@ namespace UnityEngine.UI
             foreach (var child in rt._children)
             {
                 if (!child.gameObject.activeSelf || !(child is RectTransform c)) continue;
-                c.anchorMin = c.anchorMax = c.pivot = horizontal ? new Vector2(0, 0.5f) : new Vector2(0.5f, 1);
-                c.anchoredPosition = horizontal ? new Vector2(pos, 0) : new Vector2(0, -pos);
-                pos += horizontal ? c.rect.width : c.rect.height;
+                var size = new Vector2(c.rect.width, c.rect.height);
+                c.anchorMin = c.anchorMax = horizontal ? new Vector2(0, 0.5f) : new Vector2(0.5f, 1);
+                c.anchoredPosition = horizontal
+                    ? new Vector2(pos + c.pivot.x * size.x, (c.pivot.y - 0.5f) * size.y)
+                    : new Vector2((c.pivot.x - 0.5f) * size.x, -pos - (1 - c.pivot.y) * size.y);
+                pos += horizontal ? size.x : size.y;
             }
             rt.sizeDelta = horizontal ? new Vector2(pos, rt.sizeDelta.y) : new Vector2(rt.sizeDelta.x, pos);
         }
