@@ -5,36 +5,54 @@ using Xunit;
 public class ComicTests : GameTest
 {
     [Fact]
-    public void TheComicBeforeALevelTurnsItsPagesWithTheDotsAndLeadsIntoTheLevel()
+    public void NextOpensTheComicWhosePagesTurnWithTheDotsAndLeadIntoTheLevelOnce()
     {
-        ProgressLoaderSaver.CompleteLevel(new LevelInfo(1, 0), Stats(5, 2), false);
-        CurrentLevel.SetLevel(new LevelInfo(1, 1));
         Boot();
-        SceneLoader.instance.LoadScene(Scenes.level, false);
-        Wait(3);
+        PlayCurrentLevel();
+        ShootIntoTheGoal();
+        Click(FindAll<ReplayButton>().Single(r => r.doGotoNextLevel));
+        Wait(2);
         Assert.Equal("Comic", Top);
+        var clock = StatsRecorder.currentStats;
         Assert.False(CameraManager.instance.cam.enabled);
         var book = Find<Book>();
-        Assert.Equal(3, book.transform.childCount);
+        var pages = Enumerable.Range(0, 3).Select(i => book.transform.GetChild(i).gameObject).ToArray();
         var dots = FindAll<ProgressionDot>().OrderBy(d => d.transform.GetSiblingIndex()).ToArray();
         Assert.Equal(new[] { Color.white, Color.clear }, new[] { dots[0], dots[2] }.Select(d => d.innerDot.color));
 
-        book.Click();
-        book.Click();
-        Wait(2);
+        Click(book);
+        Wait(1);
+        Assert.Equal(new[] { false, true, true }, pages.Select(p => p.activeSelf));
+        Assert.True(pages[1].transform.localPosition.z < pages[2].transform.localPosition.z);
+        Click(book);
+        Wait(1);
         Assert.Equal(2, book.transition);
         Assert.Equal(new[] { Color.clear, Color.white }, new[] { dots[0], dots[2] }.Select(d => d.innerDot.color));
+        Assert.Equal((clock.time, clock.realtime), (StatsRecorder.currentStats.time, StatsRecorder.currentStats.realtime));
 
-        book.Click();
+        Click(book);
         Wait(0.8f);
         Assert.Equal(new Vector3(0, -3), Find<ArmTarget>().transform.position);
         Assert.True(Find<ComicCam>().cam.orthographicSize < 5);
-        Wait(3);
+        Wait(0.5f);
+        var emojis = Find<LoadingEmojisController>();
+        Assert.True(emojis.bubble1Image.transform.localScale.x > 0.5f && emojis.bubble2Image.transform.localScale.x < -0.5f);
+        Wait(2.5f);
         Assert.Equal("Level", Top);
         Assert.True(CameraManager.instance.cam.enabled);
         Assert.Equal((1, 3), (ComicLoader.instance.previousComicLevel, ComicLoader.instance.numberOfLevelsInSequence));
         Assert.Empty(FindAll<ProgressionDot>());
         Assert.Equal(0, TransitionCanvas.instance.canvasGroup.alpha);
+
+        Press(KeyCode.Escape);
+        Wait(0.2f);
+        var realtime = StatsRecorder.currentStats.realtime;
+        Wait(1);
+        Assert.Equal(realtime, StatsRecorder.currentStats.realtime);
+        Press(KeyCode.Escape);
+        Wait(2);
+        Assert.Equal("Level", Top);
+        Assert.False(SceneBehaviour.sceneBehaviours["Comic"].isLoaded);
     }
 
     [Fact]

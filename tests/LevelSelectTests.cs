@@ -105,7 +105,9 @@ public class LevelSelectTests : GameTest
         Assert.Equal((Color.clear, Color.white), (Arrow(false).image.color, Arrow(true).image.color));
 
         Drag(swipe, new Vector2(800, 900), new Vector2(-100, 0));
-        Assert.Contains(FindAll<LevelButtonAnimator>(), a => a.transform.localScale.x > 1.01f);
+        var squashed = FindAll<LevelButtonAnimator>().Select(a => a.transform.localScale).Where(v => v.x > 1.01f).ToList();
+        Assert.NotEmpty(squashed);
+        Assert.All(squashed, v => Assert.InRange(v.y, 0.5f, 1));
         Wait(1);
         Assert.Equal(1, swipe.positionIndex);
         Assert.InRange(((RectTransform)swipe.transform).anchoredPosition.x, -1081, -1079);

@@ -53,23 +53,26 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void ThePathStopsAtWallsIsDangerousOnDeadlyOnesAndHighlightsWhatItPasses()
+    public void ThePathStopsAtWallsIsDangerousOnDeadlyOnesHighlightsWhatItTouchesAndEndsWhereTheFlightDoes()
     {
         var bubble = StartLevel();
         var trajectory = Trajectory.instance;
         for (var i = 0; i < 60; i++) trajectory.SetPrecision(1);
-        var right = trajectory.Render(bubble.transform.position, new Vector2(10, 5));
-        Assert.True(right.isDangerous);
+        Assert.True(trajectory.Render(bubble.transform.position, new Vector2(10, 5)).isDangerous);
         Assert.Equal(7, Line.GetPosition(Line.positionCount - 1).x, 1);
-        var spring = GameObject.FindObjectsOfType<RegisterTrajectory>()[0];
-        var left = trajectory.Render(bubble.transform.position, new Vector2(-10, 5));
-        Assert.False(left.isDangerous);
-        Assert.Equal(ShotType.normal, left.shotType);
-        Assert.Equal(Color.red, spring.spriteRenderer.color);
-        trajectory.StopRender();
-        Assert.Equal(Color.white, spring.spriteRenderer.color);
         trajectory.SetPrecision(0.05f);
         Assert.Equal(ShotType.notLegal, trajectory.Render(bubble.transform.position, new Vector2(0, 10)).shotType);
+        trajectory.StopRender();
+
+        var spring = Find<RegisterTrajectory>();
+        Aim(new Vector2(-150, 150));
+        UnityHost.Frames(50);
+        var end = Line.GetPosition(Line.positionCount - 1);
+        Assert.Equal(Color.red, spring.spriteRenderer.color);
+        Release();
+        Assert.Equal(Color.white, spring.spriteRenderer.color);
+        Wait(2);
+        Assert.Same(spring.transform, bubble.attachedToTransform);
     }
 
     [Fact]
@@ -106,6 +109,9 @@ public class PlayTests : GameTest
         Assert.Equal(0, ((RectTransform)display.pauseAnimation.transform).anchoredPosition.y, 1);
         Assert.Same(display.bestTimeSprite, display.timeImage.sprite);
         Assert.Same(display.bestJumpsSprite, display.jumpImage.sprite);
+        Drag(display.pauseAnimation, new Vector2(540, 900), new Vector2(0, 50));
+        Wait(1);
+        Assert.Equal("Complete", Top);
     }
 
     static void Win()
