@@ -73,8 +73,27 @@ public static class Scenes
         Go("Selector", canvas).AddComponent<Selector>();
         var pointer = Go("Pointer", canvas);
         Add<Pointer>(pointer, p => { p.pointerImage = pointer.AddComponent<Image>(); p.pointerRectTransform = (RectTransform)pointer.transform; p.pointerNeutral = Blank(); p.pointerPress = Blank(); });
+        DevTools(canvas);
         Add<SceneLoader>(boot, s => { s.scenes = new[] { splash, menu, levelSelect, level, settings, complete, comic, end, builder }; s.startScene = splash; });
         boot.SetActive(true);
+    }
+
+    // The developer's tools over every scene: a control shown in a development build opens the panel.
+    static void DevTools(Transform canvas)
+    {
+        var dev = Go("DevButton", canvas);
+        var devPanel = Go("DevPanel", canvas);
+        var devButton = Add<DevButton>(dev, d => { d.devPanel = devPanel; d.buttonText = Txt("Text", dev.transform); });
+        Btn(Go("DevOpen", canvas), devButton.Click).gameObject.SetActive(Debug.isDebugBuild);
+        var hideUi = Go("HideUI", devPanel.transform).AddComponent<DevUIToggle>();
+        hideUi.gameObject.AddComponent<Toggle>().onValueChanged.AddListener(on => hideUi.Change = on);
+        var zoom = Go("Zoom", devPanel.transform).AddComponent<DevZoomSlider>();
+        var slider = zoom.gameObject.AddComponent<Slider>();
+        slider.maxValue = 20;
+        slider.value = 5;
+        slider.onValueChanged.AddListener(size => zoom.Change = size);
+        var follow = Go("Follow", devPanel.transform).AddComponent<CamFollowSpitButton>();
+        follow.gameObject.AddComponent<Toggle>().onValueChanged.AddListener(on => follow.Change = on);
     }
 
     static void Splash() => Scene(splash, root => Add<InSceneSplash>(root, s => { s.splashTime = 1.5f; s.sceneToLoad = menu; }));
@@ -112,12 +131,6 @@ public static class Scenes
         privacy.AddComponent<PrivacyPolicyButton>();
         Btn(privacy, privacy.GetComponent<PrivacyPolicyButton>().Click);
         Txt("Version", canvas).gameObject.AddComponent<AutoVersionNumber>();
-        var dev = Go("DevButton", canvas);
-        var devPanel = Go("DevPanel", canvas);
-        Go("HideUI", devPanel.transform).AddComponent<DevUIToggle>();
-        Go("Zoom", devPanel.transform).AddComponent<DevZoomSlider>();
-        Go("Follow", devPanel.transform).AddComponent<CamFollowSpitButton>();
-        Add<DevButton>(dev, d => { d.devPanel = devPanel; d.buttonText = Txt("Text", dev.transform); });
         Add<InSceneMenu>(root, m => { m.canvas = canvas.gameObject; m.ymerStuff = Go("Ymer", root.transform, false); m.pcReminder = Go("PcReminder", canvas).AddComponent<PcReminder>(); });
     }, root => languages.ForEach(b => b.Init(b.name)));
     }
@@ -145,6 +158,8 @@ public static class Scenes
             p.effectsButton = Go("EffectsMute", panel.transform).AddComponent<Button>();
             p.invertToggle = Go("Invert", panel.transform).AddComponent<Toggle>();
             p.playButton = Go("Play", panel.transform).AddComponent<Button>();
+            Btn(Go("ResetProgress", panel.transform), p.ResetProgress);
+            Btn(Go("UnlockAll", panel.transform), p.UnlockAll);
         });
         return page;
     }
@@ -180,8 +195,9 @@ public static class Scenes
             c.gemsText = Txt("Gems", card.transform); c.challengeText = Txt("Challenges", card.transform);
             c.organImage = Img("Organ", card.transform); c.gemImage = Img("Gem", card.transform); c.challengeArea = Go("Challenge", card.transform);
         });
+        Btn(card, card.GetComponent<StatsCard>().Click);
         var lockCard = Go("LockCard", cards.transform);
-        Add<StatsLock>(lockCard, l => l.lockImageTransform = Img("Lock", lockCard.transform).transform);
+        Btn(lockCard, Add<StatsLock>(lockCard, l => l.lockImageTransform = Img("Lock", lockCard.transform).transform).Click);
         Add<StatsSpawner>(page, s => { s.statsCardPrefab = card; s.parentTransform = cards.transform; s.lockCard = lockCard; });
         Add<StatsProgress>(page, s => s.statsImage = Img("Progress", page.transform));
         return page;
@@ -259,6 +275,13 @@ public static class Scenes
         });
         button.AddComponent<LevelButtonAnimator>().scaleFactor = 0.00001f; // a pixel is a hundredth of a world unit or less
         Btn(button, lb.Click);
+        var dev = lb.devButtons.transform;
+        Btn(Go("MoveLeft", dev), () => lb.MoveLevel(true));
+        Btn(Go("MoveRight", dev), () => lb.MoveLevel(false));
+        Btn(Go("Remove", dev), lb.Remove);
+        Btn(Go("Duplicate", dev), lb.Duplicate);
+        Btn(Go("WorldLeft", dev), () => lb.MoveWorld(true));
+        Btn(Go("WorldRight", dev), () => lb.MoveWorld(false));
         return button;
     }
 

@@ -92,30 +92,36 @@ public class DeviceTests : GameTest
     }
 
     [Fact]
-    public void DevToolsShowTheirPanelHideTheUiZoomAndFollowTheBubble()
+    public void DevToolsShowTheirPanelHideTheUiZoomAndFollowTheBubbleInPlay()
     {
+        UnityHost.debugBuild = true;
         Boot();
-        var dev = Find<InSceneMenu>().canvas.GetComponentInChildren<DevButton>(true);
+        var dev = Find<TransitionCanvas>().transform.parent.GetComponentInChildren<DevButton>(true);
+        var open = FindAll<Button>().Single(b => b.name == "DevOpen");
         Assert.False(dev.gameObject.activeSelf || dev.devPanel.activeSelf);
-        dev.Click();
+        Click(open);
         Assert.True(dev.devPanel.activeSelf && dev.buttonText.enabled);
-        dev.Click();
+        Click(open);
         Assert.False(dev.devPanel.activeSelf);
 
-        Open(Scenes.level);
+        PlayCurrentLevel();
+        Click(open);
         var hud = Find<HideOnZoom>().GetComponent<CanvasGroup>();
-        dev.devPanel.GetComponentInChildren<DevUIToggle>(true).Change = true;
+        var hideUi = Find<DevUIToggle>().GetComponent<Toggle>();
+        Click(hideUi);
         Assert.Equal(0, hud.alpha);
-        BubbleSpawnController.instance.ScheduleRespawn();
-        Wait(1);
+        Aim(new Vector2(150, 100));
+        Release();
+        Wait(2.5f);
         Assert.Equal(0, hud.alpha);
-        dev.devPanel.GetComponentInChildren<DevUIToggle>(true).Change = false;
+        Click(hideUi);
         Assert.Equal(1, hud.alpha);
 
-        dev.devPanel.GetComponentInChildren<DevZoomSlider>(true).Change = 3;
+        Find<DevZoomSlider>().GetComponent<Slider>().value = 3;
         Assert.Equal(3, CameraManager.instance.cam.orthographicSize);
-        dev.devPanel.GetComponentInChildren<CamFollowSpitButton>(true).Change = true;
-        Bubble.instance.Jump(new Vector2(3, 5));
+        Click(Find<CamFollowSpitButton>());
+        Aim(new Vector2(30, 100));
+        Release();
         Wait(0.3f);
         Assert.Equal((Vector2)Bubble.instance.transform.position, (Vector2)CameraManager.instance.cam.transform.position);
     }

@@ -54,34 +54,34 @@ public class LevelDataTests : GameTest
         Open(Scenes.levelSelect);
         LevelButton Button(int w, int l) => FindAll<LevelButton>().Single(b => b.levelInfo.Equals(new LevelInfo(w, l)));
         string Title(int w, int l) => BlueprintHolder.GetBlueprint(new LevelInfo(w, l)).blueprintInfo.title;
+        void Dev(int w, int l, string name) => Click(FindAll<UnityEngine.UI.Button>().Single(b => b.name == name && b.transform.parent == Button(w, l).devButtons.transform));
 
-        Button(1, 0).MoveLevel(false);
+        Dev(1, 0, "MoveRight");
         Assert.Equal("Up we go", Title(1, 0));
         Assert.Contains("Hello Ymer", File.ReadAllText(LevelFile(DataPath, 1, 1)));
-        Button(1, 1).MoveLevel(true);
+        Dev(1, 1, "MoveLeft");
         Assert.Equal("Hello Ymer", Title(1, 0));
 
-        Button(1, 3).Duplicate();
+        Dev(1, 3, "Duplicate");
         Wait(0.5f);
         Assert.Contains("Narrow", File.ReadAllText(LevelFile(DataPath, 1, 4)));
-        var copy = Button(1, 4);
-        copy.Remove();
-        copy.Remove();
+        Dev(1, 4, "Remove");
+        Dev(1, 4, "Remove");
         Assert.Equal(5, BlueprintHolder.levelCount[1]);
-        copy.Remove();
+        Dev(1, 4, "Remove");
         Assert.Equal(4, BlueprintHolder.levelCount[1]);
         Assert.False(File.Exists(LevelFile(DataPath, 1, 4)));
 
-        Button(2, 2).MoveWorld(true);
+        Dev(2, 2, "WorldLeft");
         Wait(1);
         Assert.Equal((5, 3), (BlueprintHolder.levelCount[1], BlueprintHolder.levelCount[2]));
         Assert.Equal("Last jump", Title(1, 4));
-        Button(1, 4).MoveWorld(false);
+        Dev(1, 4, "WorldRight");
         Wait(1);
         Assert.Equal((4, 4), (BlueprintHolder.levelCount[1], BlueprintHolder.levelCount[2]));
         Assert.Equal("Last jump", Title(2, 3));
-        Button(1, 0).Click();
-        Button(1, 0).Click();
+        Click(Button(1, 0));
+        Click(Button(1, 0));
         Wait(2);
         Assert.Equal("Builder", Top);
     }
@@ -133,12 +133,12 @@ public class LevelDataTests : GameTest
     public void SettingsPanelUnlocksAllThenResetsProgress()
     {
         Boot();
-        var panel = Find<SettingsPanel>();
-        panel.UnlockAll();
+        UnityEngine.UI.Button Control(string name) => FindAll<UnityEngine.UI.Button>().Single(b => b.name == name);
+        Click(Control("UnlockAll"));
         Assert.Equal(4, ProgressLoaderSaver.GetWorldProgress(2).levelsCompleted);
         Assert.True(ProgressLoaderSaver.GetLevelProgress(new LevelInfo(1, 3)).levelStatsChallenge.superGem);
         PlayerPrefs.SetInt("invert", 1);
-        panel.ResetProgress();
+        Click(Control("ResetProgress"));
         Assert.Equal(0, ProgressLoaderSaver.GetTotalProgress());
         Assert.Equal(-1, PlayerPrefs.GetInt("invert", -1));
     }

@@ -73,7 +73,7 @@ public class MenuTests : GameTest
         Assert.Empty(FindAll<StatsCard>());
         var lockCard = Find<StatsLock>();
         Assert.True(lockCard.gameObject.activeSelf);
-        lockCard.Click();
+        Click(lockCard);
         UnityHost.Frames(5);
         Assert.NotEqual(1f, lockCard.lockImageTransform.localRotation.w);
         Assert.Equal(0, Find<StatsProgress>().statsImage.fillAmount);
@@ -85,6 +85,10 @@ public class MenuTests : GameTest
         var card = Find<StatsCard>();
         Assert.Equal(("8/96", "0/16", "8.00", "12"), (card.gemsText.text, card.challengeText.text, card.timeText.text, card.jumpText.text));
         Assert.False(lockCard.gameObject.activeSelf);
+        Click(card);
+        UnityHost.Frames(3);
+        Assert.NotEqual(Vector3.one, card.organImage.transform.localScale);
+        Assert.True(Logged("Audio.Event ui_var_interact"));
     }
 
     [Fact]

@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine.EventSystems;
 using Object = UnityEngine.Object;
 
@@ -17,13 +19,28 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() => calls.Clear();
 
-        // A listener on an object inside a cloned hierarchy points at the clone, as Unity's persistent calls do.
+        // A listener on an object inside a cloned hierarchy points at the clone, as Unity's persistent
+        // calls do; so does one that passes an argument to it (a lambda over that object).
         internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType());
             foreach (var d in calls)
-                copy.calls.Add(d.Target is Object o && map.TryGetValue(o, out var c) ? Delegate.CreateDelegate(d.GetType(), c, d.Method) : d);
+            {
+                var target = Remap(d.Target, map);
+                copy.calls.Add(target == d.Target ? d : Delegate.CreateDelegate(d.GetType(), target, d.Method));
+            }
             return copy;
+        }
+
+        static object Remap(object target, Dictionary<Object, Object> map)
+        {
+            if (target is Object o) return map.TryGetValue(o, out var c) ? c : o;
+            if (target == null || !target.GetType().IsDefined(typeof(CompilerGeneratedAttribute))) return target;
+            var fields = target.GetType().GetFields().Where(f => f.GetValue(target) is Object v && map.ContainsKey(v)).ToList();
+            if (fields.Count == 0) return target;
+            var closure = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
+            foreach (var f in fields) f.SetValue(closure, map[(Object)f.GetValue(target)]);
+            return closure;
         }
     }
 
