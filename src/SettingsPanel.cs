@@ -27,6 +27,8 @@ public class SettingsPanel : MonoBehaviour
         musicButton.onClick.AddListener(HandleMusicButton);
         effectsButton.onClick.AddListener(HandleEffectsButton);
         invertToggle.onValueChanged.AddListener(HandleInvertToggle);
+        HandleChangeMusic();
+        HandleChangeEffects();
 
         invertToggle.isOn = 1 == PlayerPrefs.GetInt("invert", 0);
         

@@ -68,6 +68,10 @@ public class StatsScroll : MonoBehaviour,
 
     private void Update()
     {
+        if (_state == State.relaxed && Input.GetMouseButtonUp(0))
+        {
+            SetState(State.inMotion);
+        }
         if (_state == State.inMotion)
         {
             content.anchoredPosition = Vector2.Lerp(content.anchoredPosition, _targetPosition, 0.13f);

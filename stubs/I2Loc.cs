@@ -1,25 +1,28 @@
-// Working replacement for I2 Localization's runtime (I2.Loc): the current language, whose
-// change raises OnLocalizeEvent so that localized UI redraws, and the Localize component.
+// Working replacement for I2 Localization's runtime (I2.Loc): the current language, kept in
+// PlayerPrefs for the next start, whose change raises OnLocalizeEvent so that localized UI
+// redraws, and the Localize component.
+using UnityEngine;
+
 namespace I2.Loc
 {
     public delegate void OnLocalizeCallback();
 
     public static class LocalizationManager
     {
-        static string _currentLanguage = "English";
+        const string Key = "language";
         public static event OnLocalizeCallback OnLocalizeEvent;
 
         public static string CurrentLanguage
         {
-            get => _currentLanguage;
+            get => PlayerPrefs.GetString(Key, "English");
             set
             {
-                if (_currentLanguage == value) return;
-                _currentLanguage = value;
+                if (CurrentLanguage == value) return;
+                PlayerPrefs.SetString(Key, value);
                 OnLocalizeEvent?.Invoke();
             }
         }
     }
 
-    public class Localize : UnityEngine.MonoBehaviour { }
+    public class Localize : MonoBehaviour { }
 }

@@ -57,17 +57,17 @@ public class DeviceTests : GameTest
     }
 
     [Fact]
-    public void ChoosingALanguageSetsItAndStatsCardsRedraw()
+    public void ChoosingALanguageSetsItForThisAndTheNextStartAndStatsCardsRedraw()
     {
         for (var i = 0; i < 4; i++) ProgressLoaderSaver.CompleteLevel(new LevelInfo(1, i), Stats(2, 3), false);
         Boot();
         var card = Find<StatsCard>();
         card.timeText.text = "";
         var svenska = FindAll<ChooseLanguageButton>().Single(b => b.text.text == "Svenska");
-        svenska.Click();
+        Click(svenska);
         Assert.Equal("Svenska", LocalizationManager.CurrentLanguage);
         Assert.Equal("8.00", card.timeText.text);
-        LocalizationManager.CurrentLanguage = "English";
+        Assert.Equal("Svenska", new FreshStart(DataPath).Get("I2.Loc.LocalizationManager", "CurrentLanguage"));
     }
 
     [Fact]

@@ -144,7 +144,7 @@ public abstract class GameTest : IDisposable
         protected override Assembly Load(AssemblyName name) =>
             name.Name == "Stubs" || name.Name == "Game" ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
 
-        public Type Type(string name) => LoadFromAssemblyName(new AssemblyName(name.StartsWith("UnityEngine") ? "Stubs" : "Game")).GetType(name);
+        public Type Type(string name) => LoadFromAssemblyName(new AssemblyName("Game")).GetType(name) ?? LoadFromAssemblyName(new AssemblyName("Stubs")).GetType(name);
 
         public object Get(string type, string member)
         {

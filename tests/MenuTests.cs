@@ -44,11 +44,16 @@ public class MenuTests : GameTest
     static void EventSystemSelect(GameObject go) => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(go);
 
     [Fact]
-    public void SlidersAndMuteButtonsAreSavedAndSentToAudioAndInvertReachesPlay()
+    public void SlidersAndMuteButtonsAreSavedAndSentToAudioFromTheStartAndInvertReachesPlay()
     {
+        PlayerPrefs.SetFloat("music", 70);
+        PlayerPrefs.SetFloat("effects", 0);
         Boot();
+        Assert.True(Logged("Audio.Rtpc rtpc_options_vol_music 70") && Logged("Audio.Rtpc rtpc_options_vol_sfx 0"));
         var panel = Find<SettingsPanel>();
-        Assert.Equal(100, panel.musicSlider.value);
+        Assert.Equal(70, panel.musicSlider.value);
+        Click(panel.effectsButton);
+        Assert.True(Logged("Audio.Rtpc rtpc_options_vol_sfx 80"));
         panel.musicSlider.value = 60;
         Assert.Equal(60, PlayerPrefs.GetFloat("music"));
         Assert.True(Logged("Audio.Rtpc rtpc_options_vol_music 60"));
@@ -56,9 +61,8 @@ public class MenuTests : GameTest
         Assert.Equal((0f, 0f), (panel.musicSlider.value, PlayerPrefs.GetFloat("music")));
         panel.musicButton.OnPointerClick(Pointer(Vector2.zero));
         Assert.Equal(60, panel.musicSlider.value);
-        panel.effectsButton.OnPointerClick(Pointer(Vector2.zero));
+        Click(panel.effectsButton);
         Assert.Equal(0, PlayerPrefs.GetFloat("effects", 100));
-        Assert.True(Logged("Audio.Rtpc rtpc_options_vol_sfx 0"));
 
         panel.invertToggle.OnPointerClick(Pointer(Vector2.zero));
         Assert.Equal(1, PlayerPrefs.GetInt("invert"));
@@ -104,5 +108,12 @@ public class MenuTests : GameTest
         Assert.Equal(-250, scroll.content.anchoredPosition.y, 0);
         Wait(1);
         Assert.InRange(scroll.content.anchoredPosition.y, -601, -599);
+        Drag(scroll, new Vector2(540, 900), new Vector2(0, -50));
+        Wait(0.1f);
+        scroll.OnInitializePotentialDrag(Pointer(new Vector2(540, 900)));
+        Press(KeyCode.Mouse0);
+        Wait(1);
+        var y = scroll.content.anchoredPosition.y;
+        Assert.InRange(y - Mathf.Round(y / 600) * 600, -1, 1);
     }
 }
