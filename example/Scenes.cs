@@ -273,7 +273,7 @@ public static class Scenes
             b.lockedImage = Img("Lock", button.transform); b.lockedImage.enabled = false; b.starImage = Img("Star", button.transform);
             b.selectedImage = Img("Selected", button.transform); b.levelText = Txt("Number", button.transform);
         });
-        button.AddComponent<LevelButtonAnimator>().scaleFactor = 0.00001f; // a pixel is a hundredth of a world unit or less
+        button.AddComponent<LevelButtonAnimator>().scaleFactor = 0.00001f; // the default suits world units; a pixel is about a hundredth of one
         Btn(button, lb.Click);
         var dev = lb.devButtons.transform;
         Btn(Go("MoveLeft", dev), () => lb.MoveLevel(true));

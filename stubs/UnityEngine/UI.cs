@@ -216,8 +216,8 @@ namespace UnityEngine.UI
             foreach (var child in rt._children)
             {
                 if (!child.gameObject.activeSelf || !(child is RectTransform c)) continue;
-                var size = new Vector2(c.rect.width, c.rect.height);
                 c.anchorMin = c.anchorMax = horizontal ? new Vector2(0, 0.5f) : new Vector2(0.5f, 1);
+                var size = new Vector2(c.rect.width, c.rect.height);
                 c.anchoredPosition = horizontal
                     ? new Vector2(pos + c.pivot.x * size.x, (c.pivot.y - 0.5f) * size.y)
                     : new Vector2((c.pivot.x - 0.5f) * size.x, -pos - (1 - c.pivot.y) * size.y);
