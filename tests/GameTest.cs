@@ -86,10 +86,10 @@ public abstract class GameTest : IDisposable
         Assert.Equal("Level", Top);
     }
 
-    // Aims by dragging from a point and lets go: a shot of the player's.
-    protected static void Aim(Vector2 drag, Vector2? from = null)
+    // Aims by dragging from the screen's middle; Release lets go: a shot of the player's.
+    protected static void Aim(Vector2 drag)
     {
-        var start = from ?? new Vector2(540, 900);
+        var start = new Vector2(540, 900);
         UnityHost.mousePosition = start;
         Find<TouchInputHandler>().OnPointerDown(Pointer(start));
         UnityHost.Step();

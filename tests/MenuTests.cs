@@ -57,14 +57,14 @@ public class MenuTests : GameTest
         panel.musicSlider.value = 60;
         Assert.Equal(60, PlayerPrefs.GetFloat("music"));
         Assert.True(Logged("Audio.Rtpc rtpc_options_vol_music 60"));
-        panel.musicButton.OnPointerClick(Pointer(Vector2.zero));
+        Click(panel.musicButton);
         Assert.Equal((0f, 0f), (panel.musicSlider.value, PlayerPrefs.GetFloat("music")));
-        panel.musicButton.OnPointerClick(Pointer(Vector2.zero));
+        Click(panel.musicButton);
         Assert.Equal(60, panel.musicSlider.value);
         Click(panel.effectsButton);
         Assert.Equal(0, PlayerPrefs.GetFloat("effects", 100));
 
-        panel.invertToggle.OnPointerClick(Pointer(Vector2.zero));
+        Click(panel.invertToggle);
         Assert.Equal(1, PlayerPrefs.GetInt("invert"));
         Open(Scenes.level);
         Assert.Equal(1, ShotManager.instance.invert);
