@@ -262,18 +262,21 @@ public static class Scenes
     {
         var button = Go("LevelButton", _prefabs.transform);
         ((RectTransform)button.transform).sizeDelta = new Vector2(200, 200);
+        // The art squashes on a child of its own, so that the button's own scale can show the selection
+        var art = Go("Art", button.transform);
+        ((RectTransform)art.transform).sizeDelta = new Vector2(200, 200);
+        art.AddComponent<LevelButtonAnimator>().scaleFactor = 0.00001f; // the default suits world units; a pixel is about a hundredth of one
         var lb = Add<LevelButton>(button, b =>
         {
             b.levelScene = level; b.builderScene = builder; b.selectScale = 1.2f; b.selectTime = 0.2f;
             b.worldSprites = b.worldStars = new[] { blank, blank, blank }; b.worldColors = new[] { Color.white, Color.red, Color.white };
             b.blueprintToSpriteOptions = SpriteOptions(); b.playSprite = blank; b.lonelynessSprite = Blank();
             b.devButtons = Go("Dev", button.transform); b.customButtons = Go("Custom", button.transform);
-            b.buttonImage = button.AddComponent<Image>(); b.silhuetteImage = Img("Silhouette", button.transform);
-            b.playImageContainer = Go("Play", button.transform).transform; b.playImage = Img("PlayImage", b.playImageContainer);
-            b.lockedImage = Img("Lock", button.transform); b.lockedImage.enabled = false; b.starImage = Img("Star", button.transform);
-            b.selectedImage = Img("Selected", button.transform); b.levelText = Txt("Number", button.transform);
+            b.buttonImage = art.AddComponent<Image>(); b.silhuetteImage = Img("Silhouette", art.transform);
+            b.playImageContainer = Go("Play", art.transform).transform; b.playImage = Img("PlayImage", b.playImageContainer);
+            b.lockedImage = Img("Lock", art.transform); b.lockedImage.enabled = false; b.starImage = Img("Star", art.transform);
+            b.selectedImage = Img("Selected", art.transform); b.levelText = Txt("Number", art.transform);
         });
-        button.AddComponent<LevelButtonAnimator>().scaleFactor = 0.00001f; // the default suits world units; a pixel is about a hundredth of one
         Btn(button, lb.Click);
         var dev = lb.devButtons.transform;
         Btn(Go("MoveLeft", dev), () => lb.MoveLevel(true));

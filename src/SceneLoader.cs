@@ -74,7 +74,8 @@ public class SceneLoader : MonoBehaviour
             yield return TransitionCanvas.instance.ActivateTransition(true);
         }
         yield return StartCoroutine(switchCr);
-        if (doTransition)
+        // A switch asked for meanwhile goes on under the same cover
+        if (_pendingSwitches == 1)
         {
             yield return TransitionCanvas.instance.ActivateTransition(false);
         }

@@ -35,8 +35,8 @@ public class StatsRecorder : MonoBehaviour
 
     private void Update()
     {
-        // The clock runs only while the level is the scene on top
-        if (!_isRecording || !(SceneBehaviour.current.inScene is InSceneLevel)) return;
+        // The clock runs only while the level is the scene on top and not fully covered
+        if (!_isRecording || !(SceneBehaviour.current.inScene is InSceneLevel) || TransitionCanvas.instance.canvasGroup.alpha >= 1) return;
         currentStats.time += Time.deltaTime;
         currentStats.realtime += Time.unscaledDeltaTime;
     }

@@ -11,6 +11,9 @@ public class ComicTests : GameTest
         PlayCurrentLevel();
         ShootIntoTheGoal();
         Click(FindAll<ReplayButton>().Single(r => r.doGotoNextLevel));
+        for (var i = 0; i < 120 && Top != "Comic"; i++, UnityHost.Step())
+            Assert.True(Top != "Level" || TransitionCanvas.instance.canvasGroup.alpha == 1);
+        Assert.Equal(0, StatsRecorder.currentStats.time);
         Wait(2);
         Assert.Equal("Comic", Top);
         var clock = StatsRecorder.currentStats;
@@ -37,7 +40,7 @@ public class ComicTests : GameTest
         Wait(0.5f);
         var emojis = Find<LoadingEmojisController>();
         Assert.True(emojis.bubble1Image.transform.localScale.x > 0.5f && emojis.bubble2Image.transform.localScale.x < -0.5f);
-        Wait(2.5f);
+        var afterComic = ClockWhenPlayable();
         Assert.Equal("Level", Top);
         Assert.True(CameraManager.instance.cam.enabled);
         Assert.Equal((1, 3), (ComicLoader.instance.previousComicLevel, ComicLoader.instance.numberOfLevelsInSequence));
@@ -53,6 +56,16 @@ public class ComicTests : GameTest
         Wait(2);
         Assert.Equal("Level", Top);
         Assert.False(SceneBehaviour.sceneBehaviours["Comic"].isLoaded);
+        ShootIntoTheGoal();
+        Click(FindAll<ReplayButton>().Single(r => r.doGotoNextLevel));
+        Assert.Equal(afterComic, ClockWhenPlayable());
+    }
+
+    // The try's clock once the level is on top and the switch to it has finished
+    static float ClockWhenPlayable()
+    {
+        for (var i = 0; i < 300 && (Top != "Level" || SceneLoader.instance.isWorking); i++) UnityHost.Step();
+        return StatsRecorder.currentStats.time;
     }
 
     [Fact]

@@ -38,15 +38,18 @@ public class LevelSelectTests : GameTest
     {
         Complete(1, 0, 1);
         OpenLevelSelect(new LevelInfo(1, 2));
-        Button(1, 3).Click();
+        Assert.Equal(1.2f, Button(1, 2).transform.localScale.x, 3);
+        Click(Button(1, 3));
         UnityHost.Frames(5);
         Assert.NotEqual(Quaternion.identity.w, Button(1, 3).lockedImage.transform.localRotation.w);
         Assert.True(Logged("Audio.Event ui_lock_locked"));
-        Button(1, 1).Click();
+        Click(Button(1, 1));
+        Wait(0.5f);
         Assert.Same(Button(1, 1), LevelButton.selectedLevelButton);
         Assert.False(Button(1, 2).playImageContainer.gameObject.activeSelf);
+        Assert.Equal((1.2f, 1f), (Button(1, 1).transform.localScale.x, Button(1, 2).transform.localScale.y));
         Assert.Equal("LevelSelect", Top);
-        Button(1, 1).Click();
+        Click(Button(1, 1));
         Wait(2);
         Assert.Equal("Level", Top);
         Assert.Equal(new LevelInfo(1, 1), CurrentLevel.levelInfo);
