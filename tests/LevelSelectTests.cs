@@ -13,8 +13,9 @@ public class LevelSelectTests : GameTest
     {
         CurrentLevel.SetLevel(current);
         Boot();
-        Open(Scenes.levelSelect);
-        Wait(1);
+        Click(FindAll<SceneButton>().Single(b => b.gotoScene == Scenes.levelSelect));
+        Wait(2);
+        Assert.Equal("LevelSelect", Top);
     }
 
     static LevelButton Button(int world, int level) => FindAll<LevelButton>().Single(b => b.levelInfo.Equals(new LevelInfo(world, level)));
