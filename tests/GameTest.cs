@@ -49,6 +49,8 @@ public abstract class GameTest : IDisposable
     protected static string Top => SceneBehaviour.current.mySceneSO.buildName;
     protected static T Find<T>() where T : Object => Object.FindObjectsOfType<T>().First();
     protected static T[] FindAll<T>() where T : Object => Object.FindObjectsOfType<T>();
+    // The menu's button into the level select
+    protected static SceneButton LevelsButton => FindAll<SceneButton>().Single(b => b.gotoScene == Scenes.levelSelect);
     protected static bool Logged(string text) => UnityHost.log.Any(l => l.Contains(text));
 
     protected static void Open(SceneSO scene)
@@ -79,7 +81,7 @@ public abstract class GameTest : IDisposable
     // From the menu: Play, then the level select's selected (current) level is clicked to play it.
     protected static void PlayCurrentLevel()
     {
-        Click(FindAll<SceneButton>().Single(b => b.gotoScene == Scenes.levelSelect));
+        Click(LevelsButton);
         Wait(2);
         if (Top == "LevelSelect") Click(LevelButton.selectedLevelButton);
         Wait(2);

@@ -13,7 +13,7 @@ public class LevelSelectTests : GameTest
     {
         CurrentLevel.SetLevel(current);
         Boot();
-        Click(FindAll<SceneButton>().Single(b => b.gotoScene == Scenes.levelSelect));
+        Click(LevelsButton);
         Wait(2);
         Assert.Equal("LevelSelect", Top);
     }

@@ -24,7 +24,7 @@ public class SceneTests : GameTest
     {
         ProgressLoaderSaver.CompleteLevel(new LevelInfo(1, 0), Stats(5, 2), false);
         Boot();
-        var play = FindAll<SceneButton>().Single(b => b.gotoScene == Scenes.levelSelect);
+        var play = LevelsButton;
         play.doesSetLevel = true;
         play.levelInfo = new LevelInfo(1, 2);
         play.triggerAudioEvent = "ui_play";
@@ -85,7 +85,7 @@ public class SceneTests : GameTest
         Assert.Equal("Menu", Top);
         Assert.True(Find<InSceneMenu>().canvas.activeSelf);
 
-        Click(FindAll<SceneButton>().Single(b => b.gotoScene == Scenes.levelSelect));
+        Click(LevelsButton);
         Click(Find<MenuButton>());
         Wait(2);
         Assert.Single(FindAll<InSceneLevelSelect>());
@@ -154,7 +154,7 @@ public class SceneTests : GameTest
     {
         CurrentLevel.SetLevel(new LevelInfo(2, 1));
         Boot();
-        FindAll<SceneButton>().Single(b => b.gotoScene == Scenes.levelSelect).Click();
+        Click(LevelsButton);
         Wait(3);
         Assert.Equal("Level", Top);
         Assert.Equal(new LevelInfo(1, 0), CurrentLevel.levelInfo);
