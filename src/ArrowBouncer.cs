@@ -19,4 +19,9 @@ public class ArrowBouncer : MonoBehaviour
         _sequence.SetLoops(-1);
         _sequence.Play();
     }
+
+    void OnDestroy()
+    {
+        _sequence?.Kill();
+    }
 }

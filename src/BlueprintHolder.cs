@@ -90,6 +90,7 @@ public static class BlueprintHolder
         if (blueprint == null)
         {
             Debug.LogError("Blueprint doesn't exist");
+            return null;
         }
         if (!blueprint.levelInfo.Equals(levelInfo))
         {

@@ -60,6 +60,10 @@ public class CompletionStatsDisplay : MonoBehaviour
             }
         }
     }
+    private void OnDisable() {
+        pauseAnimation.OnAppeared -= DoStats;
+    }
+
     private void DoStats() {
         StartCoroutine(DoStatsCr());
     }

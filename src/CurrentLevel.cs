@@ -60,7 +60,7 @@ public static class CurrentLevel
         {
             return false;
         }
-        levelInfo = new LevelInfo(levelInfo.worldNum, levelInfo.levelNum - 1);
+        SetLevel(new LevelInfo(levelInfo.worldNum, levelInfo.levelNum - 1));
         return true;
     }
 }

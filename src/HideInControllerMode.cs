@@ -11,6 +11,10 @@ public class HideInControllerMode : MonoBehaviour {
 		ReInput.controllers.AddLastActiveControllerChangedDelegate(HandleControllerChange);
 	}
 
+	void OnDisable () {
+		ReInput.controllers.RemoveLastActiveControllerChangedDelegate(HandleControllerChange);
+	}
+
 	void HandleControllerChange(Controller controller) {
 		switch(controller.type) {
 			case ControllerType.Keyboard:

@@ -17,6 +17,11 @@ public class HideOnZoom : MonoBehaviour
         DeveloperMode.OnHideUI += HandleHideUi;
     }
 
+    void OnDestroy()
+    {
+        DeveloperMode.OnHideUI -= HandleHideUi;
+    }
+
     void OnEnable()
     {
         WinZone.OnPreWinLevel += FadeOut;

@@ -69,6 +69,7 @@ public class LevelInfoDisplay : MonoBehaviour
     private void HandleToggle(bool isChallengeMode)
     {
         Audio.Event("ui_challenge");
+        if (!_levelButton) return;
         RedrawStats(isChallengeMode);
         _levelButton.UpdatePlayButtonSprite();
     }

@@ -29,6 +29,7 @@ public static class LevelLoaderSaver
         if (!File.Exists(path))
         {
             Debug.LogError("Failed to load level from: " + path);
+            return null;
         }
         using (FileStream fs = new FileStream(path, FileMode.Open))
         {
@@ -76,6 +77,7 @@ public static class LevelLoaderSaver
         if (!Directory.Exists(path))
         {
             Debug.LogError("Failed find world directory: " + path);
+            return;
         }
         Directory.Delete(path, true);
     }
@@ -97,6 +99,7 @@ public static class LevelLoaderSaver
         if (!File.Exists(path))
         {
             Debug.LogError("Failed to load world pack from: " + path);
+            return new WorldPackInfo();
         }
         using (FileStream fs = new FileStream(path, FileMode.Open))
         {
@@ -116,6 +119,7 @@ public static class LevelLoaderSaver
         if (!File.Exists(path))
         {
             Debug.LogError("Failed to load world from: " + path);
+            return new WorldInfo();
         }
         using (FileStream fs = new FileStream(path, FileMode.Open))
         {

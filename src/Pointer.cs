@@ -32,6 +32,10 @@ public class Pointer : MonoBehaviour
         ReInput.controllers.AddLastActiveControllerChangedDelegate(OnLastControllerChanged);
     }
 
+    private void OnDestroy() {
+        ReInput.controllers.RemoveLastActiveControllerChangedDelegate(OnLastControllerChanged);
+    }
+
     private IEnumerator Start() {
         yield return null;
         Init();

@@ -19,6 +19,11 @@ public class StatsSpawner : MonoBehaviour
 		InSceneMenu.OnSetVisible += Draw;
 	}
 
+	private void OnDestroy()
+	{
+		InSceneMenu.OnSetVisible -= Draw;
+	}
+
 	private void Draw()
 	{
 		foreach (var statsCard in _statsCards)

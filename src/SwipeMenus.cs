@@ -55,6 +55,12 @@ public class SwipeMenus : MonoBehaviour,
         wideScreenToggle.OnInit += HandleWideScreenToggleInit;
     }
 
+    private void OnDestroy()
+    {
+        ScrollWheelTile.OnPress -= HandleTilePress;
+        SelectableSwiper.OnSelected -= IncreasePosition;
+    }
+
     private void HandleWideScreenToggleInit()
     {
         xIntervals = wideScreenToggle.GetComponent<RectTransform>().rect.width;

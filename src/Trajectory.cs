@@ -238,14 +238,14 @@ public class Trajectory : MonoBehaviour
                 _material.color = inactiveColor;
             }
 
-            _lineRenderer.positionCount = i + 1;
+            _lineRenderer.positionCount = Mathf.Min(i + 1, vertexCount);
             _lineRenderer.SetPositions(positions);
 
             return predictedShotInfo;
         }
 
         _material.color = inactiveColor;
-        _lineRenderer.positionCount = i + 1;
+        _lineRenderer.positionCount = Mathf.Min(i + 1, vertexCount);
         _lineRenderer.SetPositions(positions);
         shadowBirdie.position = 100 * Vector3.one;
         return predictedShotInfo;

@@ -161,6 +161,12 @@ namespace DG.Tweening
         }
     }
 
+    public static class TweenExtensions
+    {
+        // Stops the tween where it is, as DOTween's Kill does; the next tick drops it.
+        public static void Kill(this Tween t) => t.active = false;
+    }
+
     public static class ShortcutExtensions
     {
         static Tweener Vector(object target, float duration, Func<Vector3> get, Action<Vector3> set, Func<Vector3, float, Vector3> at)

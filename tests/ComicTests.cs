@@ -100,5 +100,6 @@ public class ComicTests : GameTest
         Assert.Single(FindAll<InSceneMenu>());
         Assert.Empty(FindAll<Bubble>());
         Assert.Empty(FindAll<ComicLoader>());
+        Press(KeyCode.JoystickButton1);
     }
 }

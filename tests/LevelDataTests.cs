@@ -157,6 +157,8 @@ public class LevelDataTests : GameTest
         Assert.Equal(new LevelInfo(2, 3), CurrentLevel.levelInfo);
         Assert.True(CurrentLevel.PreviousLevel());
         Assert.Equal(new LevelInfo(2, 2), CurrentLevel.levelInfo);
+        Assert.Equal(new LevelInfo(2, 2), ProgressLoaderSaver.GetCurrentLevel());
+        Assert.Equal(new LevelInfo(2, 2), CurrentLevel.progress.levelInfo);
     }
 
     [Fact]

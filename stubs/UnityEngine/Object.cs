@@ -168,15 +168,22 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string type) : base("The object of type '" + type + "' has been destroyed but you are still trying to access it.") { }
+    }
+
     public class Behaviour : Component
     {
         [SerializeField] internal bool _enabled = true;
 
+        // A destroyed behaviour's engine side is gone: touching enabled throws, as in Unity.
         public bool enabled
         {
-            get => _enabled;
+            get => _destroyed ? throw new MissingReferenceException(GetType().Name) : _enabled;
             set
             {
+                if (_destroyed) throw new MissingReferenceException(GetType().Name);
                 if (_enabled == value) return;
                 _enabled = value;
                 if (gameObject.activeInHierarchy && this is MonoBehaviour mb)
