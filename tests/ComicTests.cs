@@ -100,6 +100,7 @@ public class ComicTests : GameTest
         Assert.Single(FindAll<InSceneMenu>());
         Assert.Empty(FindAll<Bubble>());
         Assert.Empty(FindAll<ComicLoader>());
+        // A pad press after the level has closed reaches none of its handlers
         Press(KeyCode.JoystickButton1);
     }
 }

@@ -177,10 +177,10 @@ namespace UnityEngine
     {
         [SerializeField] internal bool _enabled = true;
 
-        // A destroyed behaviour's engine side is gone: touching enabled throws, as in Unity.
+        // A destroyed behaviour's engine side is gone: setting enabled throws, as in Unity.
         public bool enabled
         {
-            get => _destroyed ? throw new MissingReferenceException(GetType().Name) : _enabled;
+            get => _enabled;
             set
             {
                 if (_destroyed) throw new MissingReferenceException(GetType().Name);
