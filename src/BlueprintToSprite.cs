@@ -46,7 +46,7 @@ public static class BlueprintToSprite
         }
         foreach (TileData tile in blueprint.tileDataList)
         {
-            if ((int)tile.blockType > 1)
+            if (tile.blockType > BlockType.deadly)
             {
                 continue;
             }

@@ -259,7 +259,7 @@ public class LevelButton : MonoBehaviour
         silhuetteImage.sprite = silhuetteSprite = BlueprintToSprite.Generate(BlueprintHolder.GetBlueprint(new LevelInfo(levelInfo.worldNum, levelInfo.levelNum)), blueprintToSpriteOptions);
         silhuetteImage.color = Color.white;
         
-        if ((_devMode == DevMode.none))
+        if (_devMode == DevMode.none)
         {
             if (CurrentLevel.levelInfo.Equals(_levelInfo))
             {

@@ -128,7 +128,7 @@ public class Trajectory : MonoBehaviour
 
             if (i > 0)
             {
-                Vector2 direction = (Vector2) (positions[i] - positions[i - 1]);
+                Vector2 direction = positions[i] - positions[i - 1];
                 float magnitude = direction.magnitude;
 
                 LayerMask nextGroundLayer = direction.y > 0f ? groundLayerUp : groundLayerDown;

@@ -15,7 +15,7 @@ public class WidescreenGameArea : MonoBehaviour
     
     void Start()
     {
-        float aspect = (float) Screen.width / (float) Screen.height;
+        float aspect = (float) Screen.width / Screen.height;
         if (aspect <= CameraManager.instance.widescreenAspect)
         {
             gameObject.SetActive(false);
