@@ -82,10 +82,10 @@ public static class BlueprintToSprite
 
     private static Vector2Int GetOffsetOf(int spriteNum)
     {
-        int row = spriteNum % SPRITES_PER_ROW;
-        int col = spriteNum / SPRITES_PER_ROW;
-        int x = row * SPRITE_DIM;
-        int y = col * SPRITE_DIM;
+        int col = spriteNum % SPRITES_PER_ROW;
+        int row = spriteNum / SPRITES_PER_ROW;
+        int x = col * SPRITE_DIM;
+        int y = row * SPRITE_DIM;
         return new Vector2Int(x, y);
     }
 }

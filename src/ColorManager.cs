@@ -33,9 +33,9 @@ public class ColorManager : MonoBehaviour
 
     private WorldColorsSO GetWorldColorSO(string key)
     {
-        WorldColorsSO sO = null;
-        worldColorDictionary.TryGetValue(key, out sO);
+        WorldColorsSO worldColorsSO = null;
+        worldColorDictionary.TryGetValue(key, out worldColorsSO);
 
-        return sO ? sO : backupWorldColorsSO;
+        return worldColorsSO ? worldColorsSO : backupWorldColorsSO;
     }
 }

@@ -25,11 +25,11 @@ public static class ProgressLoaderSaver
         bool didFindLevelInfo = false;
         // check if levelProgress already exists
         // if so, complete that
-        foreach (LevelProgress li in _progress.progresses)
+        foreach (LevelProgress levelProgress in _progress.progresses)
         {
-            if (li.levelInfo.Equals(levelInfo))
+            if (levelProgress.levelInfo.Equals(levelInfo))
             {
-                statsOut = li.Complete(newStats, isChallenge);
+                statsOut = levelProgress.Complete(newStats, isChallenge);
                 didFindLevelInfo = true;
                 break;
             }
@@ -55,11 +55,11 @@ public static class ProgressLoaderSaver
 
     public static LevelProgress GetLevelProgress(LevelInfo levelInfo)
     {
-        foreach (LevelProgress li in _progress.progresses)
+        foreach (LevelProgress levelProgress in _progress.progresses)
         {
-            if (li.levelInfo.Equals(levelInfo))
+            if (levelProgress.levelInfo.Equals(levelInfo))
             {
-                return li;
+                return levelProgress;
             }
         }
 
@@ -104,33 +104,33 @@ public static class ProgressLoaderSaver
         {
             _worldProgresses[i] = new WorldProgress() { worldNum = i };
         }
-        foreach (LevelProgress li in _progress.progresses)
+        foreach (LevelProgress levelProgress in _progress.progresses)
         {
-            _worldProgresses[li.levelInfo.worldNum].levelsCompleted += li.levelStats.isCompleted ? 1 : 0;
-            _worldProgresses[li.levelInfo.worldNum].challengesCompleted += li.levelStatsChallenge.isCompleted ? 1 : 0;
-            foreach (bool gem in li.levelStats.gems)
+            _worldProgresses[levelProgress.levelInfo.worldNum].levelsCompleted += levelProgress.levelStats.isCompleted ? 1 : 0;
+            _worldProgresses[levelProgress.levelInfo.worldNum].challengesCompleted += levelProgress.levelStatsChallenge.isCompleted ? 1 : 0;
+            foreach (bool gem in levelProgress.levelStats.gems)
             {
-                _worldProgresses[li.levelInfo.worldNum].gems += gem ? 1 : 0;
+                _worldProgresses[levelProgress.levelInfo.worldNum].gems += gem ? 1 : 0;
             }
-            foreach (bool gem in li.levelStatsChallenge.gems)
+            foreach (bool gem in levelProgress.levelStatsChallenge.gems)
             {
-                _worldProgresses[li.levelInfo.worldNum].gems += gem ? 1 : 0;
+                _worldProgresses[levelProgress.levelInfo.worldNum].gems += gem ? 1 : 0;
             }
-            _worldProgresses[li.levelInfo.worldNum].totalJumps += li.levelStats.jumps;
-            _worldProgresses[li.levelInfo.worldNum].totalTime += li.levelStats.time;
-            _worldProgresses[li.levelInfo.worldNum].totalRealtime += li.levelStats.realtime;
-            _worldProgresses[li.levelInfo.worldNum].superGems += li.levelStats.superGem ? 1 : 0;
-            _worldProgresses[li.levelInfo.worldNum].superGems += li.levelStatsChallenge.superGem ? 1 : 0;
+            _worldProgresses[levelProgress.levelInfo.worldNum].totalJumps += levelProgress.levelStats.jumps;
+            _worldProgresses[levelProgress.levelInfo.worldNum].totalTime += levelProgress.levelStats.time;
+            _worldProgresses[levelProgress.levelInfo.worldNum].totalRealtime += levelProgress.levelStats.realtime;
+            _worldProgresses[levelProgress.levelInfo.worldNum].superGems += levelProgress.levelStats.superGem ? 1 : 0;
+            _worldProgresses[levelProgress.levelInfo.worldNum].superGems += levelProgress.levelStatsChallenge.superGem ? 1 : 0;
 
-            totalLevelsCompleted += li.levelStats.isCompleted ? 1 : 0;
-            totalChallengesCompleted += li.levelStatsChallenge.isCompleted ? 1 : 0;
-            totalSuperGemsCompleted += li.levelStats.superGem  ? 1 : 0;
-            totalSuperGemsCompleted += li.levelStatsChallenge.superGem ? 1 : 0;
-            foreach (bool gem in li.levelStats.gems)
+            totalLevelsCompleted += levelProgress.levelStats.isCompleted ? 1 : 0;
+            totalChallengesCompleted += levelProgress.levelStatsChallenge.isCompleted ? 1 : 0;
+            totalSuperGemsCompleted += levelProgress.levelStats.superGem  ? 1 : 0;
+            totalSuperGemsCompleted += levelProgress.levelStatsChallenge.superGem ? 1 : 0;
+            foreach (bool gem in levelProgress.levelStats.gems)
             {
                 totalGemsCompleted += gem ? 1 : 0;
             }
-            foreach (bool gem in li.levelStatsChallenge.gems)
+            foreach (bool gem in levelProgress.levelStatsChallenge.gems)
             {
                 totalGemsCompleted += gem ? 1 : 0;
             }

@@ -142,12 +142,12 @@ public class Trajectory : MonoBehaviour
                 // Special update for double jumps
                 if(ShotManager.instance.normalJumps>0)
                 {
-                    RaycastHit2D hit2 = Physics2D.CircleCast(positions[i - 1], Bubble.instance.actualRadius, direction, magnitude, registerOnlyLayer);
+                    RaycastHit2D registerHit = Physics2D.CircleCast(positions[i - 1], Bubble.instance.actualRadius, direction, magnitude, registerOnlyLayer);
 
                     // Highlight everything along the way that's registered - doubleJumpHighlight
-                    if (hit2)
+                    if (registerHit)
                     {
-                        RegisterTrajectory rt = hit2.collider.GetComponent<RegisterTrajectory>();
+                        RegisterTrajectory rt = registerHit.collider.GetComponent<RegisterTrajectory>();
                         if (rt)
                         {
                             AddRegisterTrajectory(rt);
