@@ -3,8 +3,6 @@ using UnityEngine.UI;
 
 public class CompletionPanel : MonoBehaviour {
 
-    public CompletionPanel() {
-    }
     private void Start() {
     }
 }

@@ -224,8 +224,6 @@ public class ShotManager : MonoBehaviour
         {
             currentDirection = touchInputHandler.touchPosition - inputStartPosition;
 
-            if(DEBUG) Debug.Log(touchInputHandler.touchPosition);
-
             if (DEBUG) Debug.Log(touchInputHandler.touchPosition);
             // Push input start position if necessary
             if (touchInputHandler.touchPosition.x < 3 && Input.GetAxisRaw("Mouse X")<0)
